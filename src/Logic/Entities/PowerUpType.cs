@@ -1,0 +1,16 @@
+namespace AvatarNinja.Logic.Entities
+{
+	enum PowerUpType
+	{
+		ExtraScore,
+		ExtraMultiplier,
+		Invulnerability,
+		PerfectRythm,
+		Shield,
+		RecoverConcentration,
+		/// <summary>
+		/// Count must stay last so it equals the number of power-up types.
+		/// </summary>
+		Count
+	}
+}
