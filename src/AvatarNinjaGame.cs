@@ -1,5 +1,4 @@
 using Barrage.Render.Passes;
-using Barrage.Shaders.PSIP;
 using Barrage.Textures;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -11,10 +10,8 @@ using Barrage.GameUtils.Game;
 using Barrage.GameUtils.Scores;
 using Barrage.GameUtils.Template;
 using Barrage.GUI;
-using Barrage.Menus;
 using Barrage.Render;
 using Barrage.Scenes;
-using Barrage.Sounds;
 using Microsoft.Xna.Framework.Media;
 using Barrage.GameUtils.Render;
 using Barrage.ContentPipeline;
@@ -100,15 +97,15 @@ namespace AvatarNinja
                     return new LoadingSection();
                 case (int)BarrageSectionIds.Settings:
                     return new SettingsSection();
-                case (int)AvatarNinjaSectionIdenfiers.HighScoreSelectionScreen:
+                case ExtendedGameState.HighScores:
                     return new HighScoresSection();
-                case (int)AvatarNinjaSectionIdenfiers.ExtrasScreen:
+                case ExtendedGameState.Extras:
                     return new ExtrasSection();
-                case (int)AvatarNinjaSectionIdenfiers.GameInstructions:
+                case ExtendedGameState.HowToPlay:
                     return new GameInstructionsSection();
-                case (int)AvatarNinjaSectionIdenfiers.CreditsScreen:
+                case ExtendedGameState.Credits:
                     return new CreditsSection();
-                case (int)AvatarNinjaSectionIdenfiers.OtherGamesScreen:
+                case ExtendedGameState.OtherGames:
                     return new OtherGamesSection();
             }
 

@@ -1,7 +1,6 @@
 using Barrage.Input;
 using Barrage.GUI;
 using Barrage.Global;
-using Barrage.Global.Mesh;
 using Barrage.Shaders;
 using Barrage.GUI.Controls;
 using Barrage.Meshes;
@@ -9,8 +8,6 @@ using Barrage.Textures;
 using Barrage.Meshes.Text;
 using Barrage.Elements;
 using Barrage.Language;
-using Barrage.Xml;
-using AvatarNinja.Logic.Info;
 using AvatarNinja.Logic.Entities;
 using Barrage.GameUtils.Scores;
 using System.Xml.Serialization;

@@ -1,12 +1,9 @@
-using Barrage.Utilities;
 using Microsoft.Xna.Framework;
 using Barrage.Global;
 using Barrage.Meshes;
 using Barrage.Meshes.Text;
 using Microsoft.Xna.Framework.Graphics;
 using Barrage.Elements;
-using Barrage.Collision;
-using Barrage.ScreenEffects;
 using Barrage.GameUtils.Scores;
 using Barrage.GUI.Controls.GroupControls;
 using AvatarNinja.Logic.Entities;

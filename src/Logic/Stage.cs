@@ -11,7 +11,7 @@ namespace AvatarNinja.Logic
     internal class Stage : IDisposable
     {
         // State management
-        private StageState state = StageState.None;
+        private StageState state = StageState.Created;
         public StageState StageState { get { return state; } }
         public bool IsInPlayableState { get { return state == StageState.Playing; } }
 

@@ -1,32 +1,18 @@
-using Barrage.Utilities;
 using Microsoft.Xna.Framework;
 using Barrage.Global;
 using Barrage.Meshes;
 using Barrage.Meshes.Text;
 using Microsoft.Xna.Framework.Graphics;
 using Barrage.Elements;
-using Barrage.Collision;
-using Barrage.ScreenEffects;
 using Barrage.GameUtils.Scores;
 using Barrage.GUI.Controls.GroupControls;
 using AvatarNinja.Logic.Entities;
-using Barrage.Sound;
-using Barrage.ScreenEffects.Zooms;
-using Barrage.ScreenEffects.Movers;
 using Barrage.Textures;
 using AvatarNinja.Logic.Patterns;
 using Barrage.GameUtils.Logic;
-using Barrage.Sound.Music;
 using Microsoft.Xna.Framework.GamerServices;
 using Barrage.Language;
 using AvatarNinja.Scores;
-using Barrage.Guns;
-using Barrage.Background;
-using AvatarNinja.Logic.Entities.Bullets;
-using Barrage.Elements.Behaviour;
-using Barrage.Elements.Behaviour.Camera;
-using Barrage.Elements.Behaviour.Particles;
-using Barrage.Elements.Behaviour.Projectile;
 
 namespace AvatarNinja.Logic
 {

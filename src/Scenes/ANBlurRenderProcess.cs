@@ -1,19 +1,10 @@
 using Barrage;
 using Barrage.Render;
 using Microsoft.Xna.Framework.Graphics;
-using Barrage.Geometry;
-using Barrage.Beziers;
 using Barrage.Global;
 using Microsoft.Xna.Framework;
-using Barrage.Particles;
 using Barrage.Shaders;
-using Barrage.Entities;
-using Barrage.BoundingBoxes;
-using Barrage.Thirdparties.bloom;
-using Barrage.Shadows;
 using Barrage.Scenes;
-using Barrage.Entities.Bones;
-using Barrage.Algorithms;
 
 namespace AvatarNinja.Scenes
 {

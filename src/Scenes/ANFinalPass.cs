@@ -2,7 +2,6 @@ using Barrage.GameUtils.Template;
 using Barrage.Global.Vertex;
 using Barrage.Meshes;
 using Barrage.Render;
-using Barrage.Primitives;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using AvatarNinja.Logic;

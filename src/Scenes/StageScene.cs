@@ -1,15 +1,12 @@
 using System.Linq;
 using Barrage;
-using Barrage.Base;
 using Barrage.Elements;
 using Barrage.Items;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Barrage.Elements.Cameras;
 using Barrage.GameUtils.Logic;
-using Barrage.GameUtils.Utils;
 using Barrage.Global;
-using Barrage.Utils;
 using AvatarNinja.Items.Game;
 
 namespace AvatarNinja.Scenes

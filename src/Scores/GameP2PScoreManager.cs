@@ -3,7 +3,6 @@ using System.Text;
 using Barrage.GameUtils.Scores;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Net;
-using Barrage.Input.Containers;
 using Barrage.GameUtils.Player;
 using Barrage.Global;
 using AvatarNinja.Scenes;
@@ -120,9 +119,9 @@ namespace AvatarNinja.Scores
             get
             {
                 // Integer arithmetic: for example, score 7000 at level 3 gives 3000 from the first
-                // term. The checksum depends on Gamer's hash code, so encoder and decoder must get
-                // the same value for the same name.
-                return Score * maxLevel / 7 + When.Ticks / 13687124537 + Gamer.GetHashCode() / 4;
+                // term. The checksum depends on a hash of Gamer worked out the same way in every run
+                // (string.GetHashCode is not), so a record saved by one run checks in the next.
+                return Score * maxLevel / 7 + When.Ticks / 13687124537 + System.Linq.Enumerable.Aggregate(Gamer, 0, (h, c) => h * 31 + c) / 4;
             }
         }
 

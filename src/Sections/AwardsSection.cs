@@ -1,17 +1,14 @@
 using System.Collections.Generic;
 using Barrage;
 using Barrage.GameUtils.Template.Controls;
-using Barrage.GameUtils.Template.Save;
 using Barrage.GUI;
 using Barrage.GUI.Controls;
 using Barrage.GUI.Controls.GroupControls;
 using AvatarNinja.Template;
-using Barrage.Bonus;
 using Microsoft.Xna.Framework.GamerServices;
 using Maths = Barrage.Global.GameMath;
 using Barrage.Language;
 using Barrage.Global;
-using Barrage.GUI.Panels;
 using Barrage.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -20,7 +17,6 @@ using AvatarNinja.Scenes;
 using Barrage.Scenes;
 using Barrage.Shaders;
 using Barrage.Textures;
-using Barrage.GameUtils.Data;
 using AvatarNinja.Config;
 
 namespace AvatarNinja.Sections

@@ -9,7 +9,7 @@ namespace AvatarNinja.Sections
     /// <summary>
     /// Seccion base del fondo animado.
     /// </summary>
-    internal abstract class BGSection : AwardsSection
+    internal abstract class BGSection : LayoutSection
     {
         #region Miembros
 

@@ -5,25 +5,16 @@ using Barrage.Language;
 using Barrage.GUI;
 using Barrage.GUI.Elements;
 using Barrage.GameUtils.Template.Controls;
-using Barrage.GameUtils.Template.Transitions;
 using AvatarNinja.Template;
 using Barrage.Elements;
-using Barrage.Items.Particles;
-using Barrage.GUI.UI.Controls;
 using Barrage.Items;
 using Microsoft.Xna.Framework.Graphics;
 using Barrage;
-using Barrage.Actions;
 using Barrage.Textures;
 using Microsoft.Xna.Framework;
-using Barrage.Actions.NonBlocking;
-using Barrage.Actions.Solvers;
 using Microsoft.Xna.Framework.GamerServices;
 using Barrage.Global;
-using Barrage.Base;
 using Barrage.Elements.Cameras;
-using Barrage.UI.Sounds;
-using Barrage.Utils.Randomizer;
 using Barrage.GameUtils.Sections;
 
 namespace AvatarNinja.Sections
@@ -41,7 +32,7 @@ namespace AvatarNinja.Sections
         public override int Id
         {
             // Id that other sections use to navigate to this screen.
-            get { return (int)GameMenus.Credits; }
+            get { return ExtendedGameState.Credits; }
         }
 
         /// <summary>
@@ -97,13 +88,13 @@ namespace AvatarNinja.Sections
         }
 
         /// <summary>
-        /// Leaving the credits always goes to the settings menu, not to the previous section.
+        /// Leaving the credits goes back to the extras menu, like every other screen opened from it.
         /// </summary>
         private void Back()
         {
             // Only the next section id is set here; the change takes effect when the engine
             // processes it.
-            Engine.Game.NextGameSectionId = (int)GameMenus.Settings;
+            Engine.Game.NextGameSectionId = ExtendedGameState.Extras;
         }
 
         /// <see cref="Section.MainLoop">Section.MainLoop</see>

@@ -5,9 +5,7 @@ using Barrage.GUI;
 using Barrage.GUI.Controls;
 using Barrage.GUI.Controls.GroupControls;
 using Barrage.Language;
-using Barrage.Menus;
 using Barrage.Scenes;
-using Barrage.Sounds;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
@@ -28,7 +26,7 @@ namespace AvatarNinja.Sections
         {
             get
             {
-                return (int)AvatarNinjaSectionIdenfiers.ExtrasScreen;
+                return ExtendedGameState.Extras;
             }
         }
 
@@ -80,17 +78,17 @@ namespace AvatarNinja.Sections
 
         public void HighScoresButtonClick(Button button, PlayerIndex whoPressed)
         {
-            Barrage.Global.Engine.Game.NextGameSectionId = (int)AvatarNinjaSectionIdenfiers.HighScoreSelectionScreen;
+            Barrage.Global.Engine.Game.NextGameSectionId = ExtendedGameState.HighScores;
         }
 
         public void HowToPlayButtonClick(Button button, PlayerIndex whoPressed)
         {
-            Barrage.Global.Engine.Game.NextGameSectionId = (int)AvatarNinjaSectionIdenfiers.GameInstructions;
+            Barrage.Global.Engine.Game.NextGameSectionId = ExtendedGameState.HowToPlay;
         }
 
         public void CreditsButtonClick(Button button, PlayerIndex whoPressed)
         {
-            Barrage.Global.Engine.Game.NextGameSectionId = (int)AvatarNinjaSectionIdenfiers.CreditsScreen;
+            Barrage.Global.Engine.Game.NextGameSectionId = ExtendedGameState.Credits;
         }
 
         /// <summary>

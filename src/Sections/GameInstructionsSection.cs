@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using Barrage;
 using Barrage.GameUtils.Template.Controls;
-using Barrage.GameUtils.Template.Save;
 using Barrage.GUI;
 using Barrage.GUI.Controls;
 using AvatarNinja.Template;
 using Microsoft.Xna.Framework.GamerServices;
 using Barrage.Global;
-using Barrage.GUI.Panels;
 using Barrage.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -16,7 +14,6 @@ using AvatarNinja.Scenes;
 using Barrage.Scenes;
 using Barrage.Shaders;
 using Barrage.Textures;
-using Barrage.GameUtils.Data;
 using Barrage.Language;
 
 namespace AvatarNinja.Sections

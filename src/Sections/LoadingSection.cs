@@ -7,10 +7,8 @@ using Microsoft.Xna.Framework;
 using Barrage.Meshes;
 using Barrage.Textures;
 using Barrage.Render.Passes;
-using Barrage.Render.RenderProcesses;
 using Barrage.Elements;
 using Microsoft.Xna.Framework.Graphics;
-using Barrage.Cameras;
 using Barrage.Global;
 using Barrage.Input;
 using Barrage.Language;
@@ -21,9 +19,8 @@ using AvatarNinja.Logic;
 using Barrage.GameUtils.Game;
 using AvatarNinja.Scenes;
 using Barrage.GUI.Controls.GroupControls;
-using Barrage.Input.Containers;
-using Barrage.Intersection;
 using AvatarNinja.Template;
+using StageLoader = AvatarNinja.Template.Controls.StageLoader;
 
 namespace AvatarNinja.Sections
 {
@@ -48,7 +45,7 @@ namespace AvatarNinja.Sections
 
         public override int Id
         {
-            get { return (int)GameSections.LOADING; }
+            get { return ExtendedGameState.Loading; }
         }
 
         /// <summary>
@@ -71,7 +68,7 @@ namespace AvatarNinja.Sections
             Layout.Title = LanguageExtender.Translate("LOAD_COMPLETE_TITLE");
             // Vibration fires only when a confirm press is needed, so with the current setting it
             // never runs.
-            if (loader.NeedsUserConfirm && GameConfig.VibrationEnabled)
+            if (loader.NeedsUserConfirm && AvatarNinja.Config.GameConfig.VibrationEnabled)
             {
                 Gamepad.Instance(GameManager.CurrentConfig.PlayerIndex).vibrateFor(.4f, .4f, 333);
             }

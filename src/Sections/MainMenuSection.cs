@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Barrage.Utilities;
 using Microsoft.Xna.Framework;
 using Barrage.Global;
-using Barrage.Utilities.ToggleRenderProcesses;
 using Barrage.Meshes;
 using Barrage.Input;
 using Barrage.GameUtils.Game;
@@ -14,7 +12,6 @@ using Barrage.GameUtils.Player;
 using Barrage.GameUtils.Scores;
 using Barrage.Language;
 using AvatarNinja.Scores;
-using Barrage.Sound;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
 using Barrage;
@@ -22,7 +19,6 @@ using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Graphics;
 using Barrage.Textures;
 using Barrage.GameUtils.Template;
-using Barrage.Culture;
 using Microsoft.Xna.Framework.GamerServices;
 using AvatarNinja.Logic;
 
@@ -110,7 +106,7 @@ namespace AvatarNinja.Sections
 
         private void OnExitDialog(DialogResult result, Microsoft.Xna.Framework.PlayerIndex whoPressed)
         {
-            if (result == DialogResult.Ok)
+            if (result == DialogResult.OK)
             {
                 ((BaseGame)Barrage.Global.Engine.Game).FinishGame();
             }

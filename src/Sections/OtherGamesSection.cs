@@ -35,7 +35,7 @@ namespace AvatarNinja.Sections
 			Layout.AddControl(games);
 
 			ButtonInstructions instructions = new ButtonInstructions(Layout);
-			instructions.Instructions.Add(new KeyValuePair<ButtonInstructions.InstructionsButtons, string>(ButtonInstructions.InstructionsButtons.CANCEL, LanguageExtender.Translate("BACK")));
+			instructions.Instructions.Add(new KeyValuePair<ButtonInstructions.InstructionsButtons, string>(ButtonInstructions.InstructionsButtons.Cancel, LanguageExtender.Translate("BACK")));
 			instructions.Instructions.Add(new KeyValuePair<ButtonInstructions.InstructionsButtons, string>(ButtonInstructions.InstructionsButtons.JUMP, LanguageExtender.Translate("NEXT_GAME")));
 			Layout.AddControl(instructions);
 		}

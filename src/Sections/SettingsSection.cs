@@ -12,7 +12,6 @@ using Barrage.Input;
 using Microsoft.Xna.Framework.Media;
 using AvatarNinja.Config;
 using Microsoft.Xna.Framework.Storage;
-using Barrage.Save;
 
 namespace AvatarNinja.Sections
 {

@@ -4,12 +4,9 @@ using Barrage.Scenes;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
-using Barrage.Cameras;
-using AvatarNinja.Scenes.SceneItems;
 using AvatarNinja.Logic;
 using Barrage.Input;
 using AvatarNinja.Logic.Entities;
-using Barrage.Intersection;
 using AvatarNinja.Scenes;
 using Barrage.GUI;
 using Barrage.GUI.Controls;
@@ -17,7 +14,6 @@ using Barrage.GUI.Controls.GroupControls;
 using Barrage.Language;
 using Barrage.Render;
 using Barrage.Global;
-using Barrage.Render.RenderProcesses;
 using Barrage.GameUtils.Render;
 
 namespace AvatarNinja.Sections
@@ -236,10 +232,10 @@ namespace AvatarNinja.Sections
 
         void Finish(HUDScene.EFinishAction action)
         {
-            if (action == HUDScene.EFinishAction.Continue)
-                Engine.Game.NextGameSectionId = (int)GameSections.LOADING;
+            if (action == HUDScene.EFinishAction.Retry)
+                Engine.Game.NextGameSectionId = ExtendedGameState.Loading;
             else
-                Engine.Game.NextGameSectionId = (int)GameSections.MAIN_M;
+                Engine.Game.NextGameSectionId = (int)Barrage.GameUtils.Game.BarrageSectionIds.MainMenu;
         }
 
         bool guideCausedPause;

@@ -1,5 +1,4 @@
 using Barrage;
-using Barrage.GameUtils.Controls;
 using Barrage.GUI;
 using Barrage.GUI.Controls;
 using Barrage.GUI.Controls.GroupControls;
@@ -10,13 +9,10 @@ using Microsoft.Xna.Framework.Graphics;
 using Barrage.GameUtils.Template;
 using Microsoft.Xna.Framework.Audio;
 using Barrage.Audios;
-using Barrage.Global.Timing;
 using Barrage.Input;
-using Barrage.Primitives;
 using Microsoft.Xna.Framework;
 using AvatarNinja.Template.Controls;
 using Barrage.Elements.Cameras;
-using Barrage.GUI.Controls.GroupControls.Menu;
 
 namespace AvatarNinja.Template
 {

@@ -4,13 +4,11 @@ using Barrage.GUI.Controls.GroupControls;
 using Barrage.Meshes.Text;
 using Barrage.Meshes;
 using Barrage.Render.Passes;
-using Barrage.Render.RenderProcesses;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Barrage.GameUtils.Template;
 using Barrage.Audios;
 using Barrage.GUI.Elements;
-using Barrage.Effects;
 using Barrage.Global;
 using Barrage;
 

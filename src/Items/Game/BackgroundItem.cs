@@ -1,18 +1,11 @@
 using Barrage;
 using Barrage.Meshes;
-using Barrage.Meshes.Helpers;
 using Microsoft.Xna.Framework.Graphics;
-using Barrage.Sounds;
 using Barrage.Elements;
-using Barrage.Utils;
 using Microsoft.Xna.Framework;
-using Barrage.GameUtils.Particles;
-using Barrage.GameUtils.Sound;
-using Barrage.Items.Particles;
 using Barrage.Textures;
 using Barrage.Global;
 using AvatarNinja.Logic;
-using Barrage.Base;
 using AvatarNinja.Scenes;
 using AvatarNinja.Logic.Entities;
 

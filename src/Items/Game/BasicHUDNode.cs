@@ -98,34 +98,34 @@ namespace AvatarNinja.Items.Game
             multiplierGroup.addElement(rythmBar);
 
             // LEVEL
-            topLeft.addMesh(CreateText(new Vector2(0, 0), HorizontalAlignment.LEFT, "HUD_LEVEL".Translate()));
-            currentLevel = CreateDataText(new Vector2(0, -HEIGHT), HorizontalAlignment.LEFT);
+            topLeft.addMesh(CreateText(new Vector2(0, 0), HorizontalAlignment.Left, "HUD_LEVEL".Translate()));
+            currentLevel = CreateDataText(new Vector2(0, -HEIGHT), HorizontalAlignment.Left);
             topLeft.addMesh(currentLevel);
-            topLeft.addMesh(CreateText(new Vector2(0, -2*HEIGHT), HorizontalAlignment.LEFT, "HUD_NEXT".Translate()));
-            nextLevel = CreateDataText(new Vector2(0, -3*HEIGHT), HorizontalAlignment.LEFT);
+            topLeft.addMesh(CreateText(new Vector2(0, -2*HEIGHT), HorizontalAlignment.Left, "HUD_NEXT".Translate()));
+            nextLevel = CreateDataText(new Vector2(0, -3*HEIGHT), HorizontalAlignment.Left);
             topLeft.addMesh(nextLevel);
 
             // SCORE
-            topRight.addMesh(CreateText(new Vector2(0, 0), HorizontalAlignment.RIGHT, "HUD_SCORE".Translate()));
-            currentScore = CreateDataText(new Vector2(0, -HEIGHT), HorizontalAlignment.RIGHT);
+            topRight.addMesh(CreateText(new Vector2(0, 0), HorizontalAlignment.Right, "HUD_SCORE".Translate()));
+            currentScore = CreateDataText(new Vector2(0, -HEIGHT), HorizontalAlignment.Right);
             topRight.addMesh(currentScore);
 
             // MULTIPLIER
-            topRight.addMesh(CreateText(new Vector2(0, -2*HEIGHT), HorizontalAlignment.RIGHT, "HUD_MULTIPLIER".Translate()));
-            multiplier = CreateDataText(new Vector2(0, -3*HEIGHT), HorizontalAlignment.RIGHT);
+            topRight.addMesh(CreateText(new Vector2(0, -2*HEIGHT), HorizontalAlignment.Right, "HUD_MULTIPLIER".Translate()));
+            multiplier = CreateDataText(new Vector2(0, -3*HEIGHT), HorizontalAlignment.Right);
             topRight.addMesh(multiplier);
 
             // RYTHM
-            topRight.addMesh(CreateText(new Vector2(0, -4*HEIGHT), HorizontalAlignment.RIGHT, "HUD_RYTHM".Translate()));
+            topRight.addMesh(CreateText(new Vector2(0, -4*HEIGHT), HorizontalAlignment.Right, "HUD_RYTHM".Translate()));
 
             // WORLDPOS
-            bottomRight.addMesh(CreateText(new Vector2(0, 3*HEIGHT), HorizontalAlignment.RIGHT, "HUD_WORLDPOS".Translate()));
-            globalPosition = CreateDataText(new Vector2(0, 2*HEIGHT), HorizontalAlignment.RIGHT);
+            bottomRight.addMesh(CreateText(new Vector2(0, 3*HEIGHT), HorizontalAlignment.Right, "HUD_WORLDPOS".Translate()));
+            globalPosition = CreateDataText(new Vector2(0, 2*HEIGHT), HorizontalAlignment.Right);
             bottomRight.addMesh(globalPosition);
 
-            nextGlobalTitle = CreateText(new Vector2(0, 1 * HEIGHT), HorizontalAlignment.RIGHT, "HUD_NEXTPOS".Translate());
+            nextGlobalTitle = CreateText(new Vector2(0, 1 * HEIGHT), HorizontalAlignment.Right, "HUD_NEXTPOS".Translate());
             bottomRight.addMesh(nextGlobalTitle);
-            nextGlobal = CreateDataText(new Vector2(0, 0 * HEIGHT), HorizontalAlignment.RIGHT);
+            nextGlobal = CreateDataText(new Vector2(0, 0 * HEIGHT), HorizontalAlignment.Right);
             bottomRight.addMesh(nextGlobal);
 
         }

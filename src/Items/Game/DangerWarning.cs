@@ -1,11 +1,9 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Barrage.Models;
 using Barrage.Meshes;
 using Barrage.Shaders;
 using Barrage.Meshes.Text;
 using Barrage.Global;
-using Barrage.Materials;
 using Barrage.GameUtils.Template;
 using Barrage.Language;
 using Barrage.Items;
@@ -26,9 +24,9 @@ namespace AvatarNinja.Items.Game
         /// <summary>
         /// Both texts are translated and formatted once, when the item is created.
         /// </summary>
-        private string hintText = string.Format("PRESS_{0}_TO_KEEP_RYTHM".Translate(), ButtonInstructions.ButtonToCharacter(ButtonInstructions.InstructionsButtons.X));
+        private string hintText = string.Format("PRESS_{0}_TO_KEEP_RYTHM".Translate(), ButtonInstructions.ButtonToCharacter(ButtonInstructions.InstructionsButtons.OK));
 
-        private string dangerText = string.Format("PRESS_{0}_TO_RECOVER_RYTHM".Translate(), ButtonInstructions.ButtonToCharacter(ButtonInstructions.InstructionsButtons.X));
+        private string dangerText = string.Format("PRESS_{0}_TO_RECOVER_RYTHM".Translate(), ButtonInstructions.ButtonToCharacter(ButtonInstructions.InstructionsButtons.OK));
 
         public DangerWarning(Logic.Stage stage)
             : base()

@@ -9,7 +9,6 @@ using AvatarNinja.Logic.Entities;
 using System;
 using Barrage.Global;
 using System.Collections.Generic;
-using AvatarNinja.Logic.Entities.Player;
 using AvatarNinja.Items.Game;
 using Microsoft.Xna.Framework;
 

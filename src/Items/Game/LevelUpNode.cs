@@ -5,7 +5,6 @@ using Barrage.Audios;
 using Barrage.Elements;
 using Barrage.Elements.Cameras;
 using Barrage.GameUtils.Template;
-using Barrage.GameUtils.Meshes.Text;
 using Barrage.Language;
 using Barrage.Meshes;
 using Barrage.Meshes.Text;

@@ -2,9 +2,7 @@ using System;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Barrage.Models;
 using Barrage.Textures;
-using Barrage.Animations;
 using Barrage.Items;
 using Barrage.GUI.Controls;
 using Barrage.Global;

@@ -25,12 +25,12 @@ namespace AvatarNinja.Items.Menu
         public AvatarCamera(Motion target)
         {
             this.target = target;
-            SetViewportSize(Global.Engine.AspectRatio);
+            SetViewportSize(Barrage.Global.Engine.AspectRatio);
 
             if (currentPos == -1)
             {
                 // Next(39) yields 0 to 38, so state 39 is never the starting one.
-                currentPos = Global.GameMath.Random.Next(39);
+                currentPos = Barrage.Global.GameMath.Random.Next(39);
                 GetData(currentPos, out yawPitchRoll, out radius);
             }
         }
@@ -42,7 +42,7 @@ namespace AvatarNinja.Items.Menu
         public void ChangeViewpoint()
         {
             int newPos;
-            newPos = Global.GameMath.Random.Next(38);
+            newPos = Barrage.Global.GameMath.Random.Next(38);
             if (newPos >= currentPos)
             {
                 newPos++;

@@ -1,15 +1,9 @@
-using Barrage.Utilities;
 using Microsoft.Xna.Framework;
 using Barrage.Global;
 using Barrage.Meshes;
 using Barrage.Meshes.Text;
 using Microsoft.Xna.Framework.Graphics;
 using Barrage.Elements;
-using Barrage.Collision;
-using Barrage.Sound;
-using Barrage.Sound.Submixing;
-using AvatarNinja.Logic.Entities.Bullets;
-using Barrage.Sound.Effects;
 
 namespace AvatarNinja.Logic.Entities
 {

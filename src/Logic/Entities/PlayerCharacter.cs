@@ -14,13 +14,6 @@ using AvatarNinja.Logic.Entities;
 
 namespace AvatarNinja.Logic.Entities
 {
-    enum PlayerCharacterState
-    {
-        Running,
-        Jumping,
-        Ducking,            
-    }
-
     /*
      * COMPORTAMIENTO DEL RITMO:
      * Al pulsar el botón A el ritmo sube 0.02 

@@ -4,20 +4,6 @@ using Microsoft.Xna.Framework;
 
 namespace AvatarNinja.Logic.Entities
 {
-    enum PowerUpType
-    {
-        ExtraMultiplier,
-        /// <summary>
-        /// ExtraMultiplier, Invulnerability, PerfectRythm, RecoverConcentration and Shield hand the
-        /// effect to the player character; only ExtraScore acts on the stage itself.
-        /// </summary>
-        ExtraScore,         //Adiciona 250000 ao score
-        Invulnerability,    //Deixa a pessoa invulnerável
-        PerfectRythm,       //Deixa a pessoa com ritmo perfeito
-        Shield,             //Deixa a pessoa com escudo
-        RecoverConcentration,
-    }
-
     class PowerUp : ReusableEntity
     {
         private PowerUpType powerUpType;

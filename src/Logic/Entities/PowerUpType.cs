@@ -2,6 +2,7 @@ namespace AvatarNinja.Logic.Entities
 {
 	enum PowerUpType
 	{
+		None = -1,
 		ExtraScore,
 		ExtraMultiplier,
 		Invulnerability,

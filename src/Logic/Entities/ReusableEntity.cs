@@ -25,8 +25,8 @@ namespace AvatarNinja.Logic.Entities
             base.SetStage(stage);
             Position = position;
 
-            Global.Engine.Physics.Add(Body);
-            Global.Engine.Physics.Add(Geom);
+            Barrage.Global.Engine.Physics.Add(Body);
+            Barrage.Global.Engine.Physics.Add(Geom);
         }
 
         /// <summary>
@@ -37,8 +37,8 @@ namespace AvatarNinja.Logic.Entities
         {
             base.SetStage(null);
 
-            Global.Engine.Physics.Remove(Geom);
-            Global.Engine.Physics.Remove(Body);
+            Barrage.Global.Engine.Physics.Remove(Geom);
+            Barrage.Global.Engine.Physics.Remove(Body);
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Barrage.GUI.Controls.GroupControls;
 using Barrage.Meshes.Text;
-using Barrage.Utilities.Drawing;
 using Microsoft.Xna.Framework;
 using Barrage.Language;
 using Barrage.GameUtils.Scores;

@@ -1,27 +1,20 @@
 using System;
 using Barrage.GUI;
 using Barrage.GameUtils.Template.Controls;
-using Barrage.Loaders;
 using Barrage.GUI.Controls.GroupControls;
 using Barrage.GameUtils.Game;
 using Barrage.Global;
-using AvatarNinja.Elements.Generators;
 using AvatarNinja.Scores;
 using AvatarNinja.Sections;
-using Barrage.GameUtils.Physics;
 using Barrage.Meshes;
 using Barrage.Meshes.Text;
 using Barrage.GameUtils.Template;
-using Barrage.Meshes.Sized;
 using Barrage.GUI.Elements;
 using Microsoft.Xna.Framework;
-using Barrage.Meshes.Model;
 using Barrage.Textures;
 using Microsoft.Xna.Framework.Graphics;
-using Barrage.Xml;
 using AvatarNinja.Logic;
 using AvatarNinja.Scenes;
-using AvatarNinja.Scenes.SceneItems;
 
 namespace AvatarNinja.Template.Controls
 {

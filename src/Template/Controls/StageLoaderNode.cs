@@ -10,11 +10,8 @@ using Barrage.Global;
 using Barrage.GUI.Controls;
 using Barrage.Meshes;
 using Barrage.Textures;
-using Barrage.GameUtils.GameParticles;
 using AvatarNinja.Scores;
 using AvatarNinja.Logic;
-using Barrage.GameUtils.GameParticles.Emitters;
-using Barrage.GameUtils.Meshes.Shapes;
 
 namespace AvatarNinja.Template.Controls
 {

@@ -56,8 +56,8 @@ namespace AvatarNinja.Logic.Patterns.Generators
                 // Example with level 1 and two jumps: 2*4 + 2*1 + 4*1 = 14 units, one checkpoint
                 // between the two jumps.
                 int size = 2 * initialDistance + jumpCount * jumpLength + checkpointDistance * Math.Max(0, jumpCount - 1);
-                BonusType higherBonus = high ? BonusType.HighSuperBonus : BonusType.HighBonus;
-                BonusType lowerBonus = high ? BonusType.LowSuperBonus : BonusType.LowBonus;
+                BonusType higherBonus = high ? BonusType.HighSpecialBonus : BonusType.HighBonus;
+                BonusType lowerBonus = high ? BonusType.LowSpecialBonus : BonusType.LowBonus;
 
                 HazardPattern p = Pool<HazardPattern>.Fetch();
                 // Low variants get twice the weight of high ones.
