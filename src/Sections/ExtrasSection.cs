@@ -36,6 +36,7 @@ namespace AvatarNinja.Sections
             RegisterButtonEvent(HighScoresButton, HighScoresButtonClick);
             RegisterButtonEvent(CreditsButton, CreditsButtonClick);
             RegisterButtonEvent(OtherGamesButton, OtherGamesButtonClick);
+            RegisterButtonEvent(AwardsButton, AwardsButtonClick);
 
             // Cancel on the group and on the whole layout both go to the main menu.
             RegisterGroupCancelEvent("MainMenuGroup", GroupCancel);
@@ -91,10 +92,6 @@ namespace AvatarNinja.Sections
             Barrage.Global.Engine.Game.NextGameSectionId = ExtendedGameState.Credits;
         }
 
-        /// <summary>
-        /// The awards button is not registered in the constructor, so this handler is not wired by
-        /// this class.
-        /// </summary>
         public void AwardsButtonClick(Button button, PlayerIndex whoPressed)
         {
             // Awards need a signed-in profile, so players who are not signed in get a message

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using AvatarNinja.Logic;
+using AvatarNinja.Sections;
 using Barrage.GameUtils.Sections;
 using Barrage.Global;
 using Xunit;
@@ -23,19 +25,33 @@ namespace AvatarNinja.Tests
 
         public static string ContainerPath { get { return Path.Combine(SaveDirectory, AvatarNinjaGame.ContainerName); } }
 
+        /// <summary>What the engine printed since the last Start.</summary>
+        public static StringWriter Printed { get; private set; }
+
         /// <summary>Starts Engine and AvatarNinjaGame as Program.Main does and steps to the main menu, its trial message closed.</summary>
         public static Engine Start()
         {
+            Engine.Output = Printed = new StringWriter();
             Engine engine = new Engine(1280, 720, true, true, true);
             engine.Start(new AvatarNinjaGame());
             engine.Step();
-            Assert.IsType<Sections.MainMenuSection>(Engine.Game.CurrentSection);
-            if (((LayoutSection)Engine.Game.CurrentSection).Layout.IsDialogShown)
+            if (Section<MainMenuSection>().Layout.IsDialogShown)
                 engine.Step("a");
             return engine;
         }
 
-        /// <summary>One frame a line; a line of null is a frame with no input.</summary>
+        /// <summary>From the main menu, Solo, then the frames until the stage is being played.</summary>
+        public static Engine StartRun()
+        {
+            Engine engine = Start();
+            engine.Press("a");
+            engine.Until(() => Engine.Game.CurrentSection is StageSection && GameManager.CurrentGame.Stage.IsInPlayableState);
+            return engine;
+        }
+
+        public static Stage Stage { get { return GameManager.CurrentGame.Stage; } }
+
+        /// <summary>One frame a line, and the frame that opens the next section when a line asked for one.</summary>
         public static void Press(this Engine engine, params string[] lines)
         {
             foreach (string line in lines)
@@ -43,6 +59,16 @@ namespace AvatarNinja.Tests
                 engine.Step(line);
                 if (Engine.Game.NextGameSection != null || Engine.Game.NextGameSectionId >= 0)
                     engine.Step();
+            }
+        }
+
+        /// <summary>Steps with the same line every frame until the condition holds; fails after max frames.</summary>
+        public static void Until(this Engine engine, Func<bool> condition, string line = null, int max = 20000)
+        {
+            for (int i = 0; !condition(); i++)
+            {
+                Assert.True(i < max, "The condition did not come true in " + max + " frames.");
+                engine.Step(line);
             }
         }
 
