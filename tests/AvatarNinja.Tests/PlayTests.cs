@@ -86,6 +86,40 @@ namespace AvatarNinja.Tests
         }
 
         [Fact]
+        public void BonusesAndPowerUpsAreTakenWhereThePlayerReaches()
+        {
+            Engine engine = Play.StartRun();
+            float special = Spawn(p => p.addBonus(BonusType.LowSpecialBonus, 15));
+            float under = Spawn(p => p.addBonus(BonusType.HighBonus, 15));
+            float jumped = Spawn(p => p.addBonus(BonusType.HighBonus, 15));
+            float powerUp = Spawn(p => p.addPowerUp(PowerUpType.ExtraScore, 15));
+            ScoreManager score = GameManager.CurrentGame.ScoreManager;
+            float multiplier = 0;
+            Play.Stage.OnBonusScore += (s, extra) => multiplier = Play.Stage.PlayerCharacter.Multiplier;
+
+            RunTo(engine, special - 3);
+            long before = score.CurrentScore;
+            RunTo(engine, special + 2);
+            Assert.Equal(before + (uint)(GameGlobals.SpecialBonus * multiplier), score.CurrentScore);
+
+            RunTo(engine, under - 3);
+            before = score.CurrentScore;
+            RunTo(engine, under + 2);
+            Assert.Equal(before, score.CurrentScore);
+
+            RunTo(engine, jumped - 1.2f, "a x");
+            before = score.CurrentScore;
+            RunTo(engine, jumped + 2);
+            Assert.Equal(before + (uint)(GameGlobals.StandardBonus * multiplier), score.CurrentScore);
+
+            RunTo(engine, powerUp - 1.2f, "a x");
+            before = score.CurrentScore;
+            RunTo(engine, powerUp + 1);
+            Assert.Equal(before + GameGlobals.ExtraScoreBonus, score.CurrentScore);
+            Assert.Contains(Play.Text("BONUS_EXTRA_SCORE"), Engine.DescribeScreen());
+        }
+
+        [Fact]
         public void LevelTwoComesAfter125Metres()
         {
             Engine engine = Play.StartRun();
