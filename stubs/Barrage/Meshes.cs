@@ -167,7 +167,6 @@ namespace Barrage.Meshes.Text
         {
             Scale = scale;
             Offset = offset;
-            Alignment = alignment;
         }
 
         public TextDrawProperties(Vector2 offset, HorizontalAlignment alignment) : this(1, offset, alignment)
@@ -180,7 +179,6 @@ namespace Barrage.Meshes.Text
 
         public float Scale { get; }
         public Vector2 Offset { get; }
-        public HorizontalAlignment Alignment { get; }
     }
 
     public class TextBoxDrawProperties : TextDrawProperties

@@ -53,8 +53,6 @@ namespace Barrage.FarseerPhysics.Dynamics
 {
     public class Body
     {
-        public float Mass { get; set; }
-        public float MomentOfInertia { get; set; }
         public Vector2 Position { get; set; }
         public Vector2 LinearVelocity { get; set; }
         public float Rotation { get; set; }
@@ -138,7 +136,7 @@ namespace Barrage.FarseerPhysics.Factories
 
         public Body CreateBody(float mass, float momentOfInertia)
         {
-            return new Body { Mass = mass, MomentOfInertia = momentOfInertia };
+            return new Body();
         }
     }
 

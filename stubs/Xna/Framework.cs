@@ -51,7 +51,6 @@ namespace Microsoft.Xna.Framework
 
         public static Vector3 Zero { get { return new Vector3(0); } }
         public static Vector3 One { get { return new Vector3(1); } }
-        public static Vector3 UnitX { get { return new Vector3(1, 0, 0); } }
         public static Vector3 UnitY { get { return new Vector3(0, 1, 0); } }
         public static Vector3 UnitZ { get { return new Vector3(0, 0, 1); } }
         public static Vector3 Up { get { return UnitY; } }

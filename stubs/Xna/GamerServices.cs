@@ -96,11 +96,9 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class AvatarDescription
     {
-        public AvatarBodyType BodyType { get; private set; }
-
         public static AvatarDescription CreateRandom(AvatarBodyType bodyType)
         {
-            return new AvatarDescription { BodyType = bodyType };
+            return new AvatarDescription();
         }
     }
 
