@@ -46,8 +46,9 @@ namespace AvatarNinja.Tests
         {
             Engine engine = OpenExtras();
             engine.Press("down", "a");
-            Play.Section<HighScoresSection>();
-            engine.Press("b", "b");
+            if (Play.Section<HighScoresSection>().Layout.IsDialogShown)
+                engine.Press("a");
+            engine.Press("b");
             Play.Section<ExtrasSection>();
             engine.Press("b");
             Play.Section<MainMenuSection>();

@@ -41,9 +41,9 @@ namespace AvatarNinja.Tests
         }
 
         /// <summary>From the main menu, Solo, then the frames until the stage is being played.</summary>
-        public static Engine StartRun()
+        public static Engine StartRun(Engine engine = null)
         {
-            Engine engine = Start();
+            engine = engine ?? Start();
             engine.Press("a");
             engine.Until(() => Engine.Game.CurrentSection is StageSection && GameManager.CurrentGame.Stage.IsInPlayableState);
             return engine;

@@ -56,6 +56,7 @@ namespace AvatarNinja.Tests
         [Fact]
         public void ARecordWithAWrongChecksumIsDropped()
         {
+            Play.Start();
             string good = Record(new GameHighscore("Good", 5000, DateTime.Now, 3, 10.5f, true));
             string[] forged = Record(new GameHighscore("Forged", 5000, DateTime.Now, 3, 10.5f, true)).Split(';');
             forged[1] = "9999999";
@@ -119,10 +120,10 @@ namespace AvatarNinja.Tests
         [Fact]
         public void LoadingShowsThePlayersBestScore()
         {
+            Engine engine = Play.Start();
             GameP2PScoreManager.Instance.SetNewScore(Microsoft.Xna.Framework.PlayerIndex.One, 4321, 3, 80);
             uint ranking;
             GameHighscore best = (GameHighscore)GameP2PScoreManager.Instance.BestEntry(Microsoft.Xna.Framework.PlayerIndex.One, out ranking);
-            Engine engine = Play.Start();
             engine.Press("a");
             string loading = Engine.DescribeScreen();
             Assert.Contains(Play.Text("YOUR_BEST_SCORE"), loading);
@@ -153,11 +154,12 @@ namespace AvatarNinja.Tests
         [Fact]
         public void WithoutTheTrialTheHudAndResultsShowThePlace()
         {
+            Engine engine = Play.Start();
             GameP2PScoreManager.Instance.SetNewScore(new GameHighscore("Leader", 3000000000L, DateTime.Now, 20, 5000, true));
             Guide.SimulateTrialMode = false;
             try
             {
-                Engine engine = Play.StartRun();
+                Play.StartRun(engine);
                 engine.Step();
                 var table = GameP2PScoreManager.Instance.AggregateHighscores;
                 long now = GameManager.CurrentGame.ScoreManager.CurrentScore;
