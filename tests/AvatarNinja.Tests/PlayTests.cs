@@ -43,9 +43,9 @@ namespace AvatarNinja.Tests
             Assert.Equal(Play.Text("LOAD_COMPLETE_TITLE"), Play.Section<LoadingSection>().Layout.Title);
             engine.Step();
             Play.Section<StageSection>();
-
-            engine.Frames(5);
-            Assert.Contains("\n3", Engine.DescribeScreen());
+            Assert.EndsWith("\n3", Engine.DescribeScreen());
+            engine.Frames(60);
+            Assert.EndsWith("\n2", Engine.DescribeScreen());
             engine.Until(() => Play.Stage.IsInPlayableState);
             Assert.Contains(Play.Text("GO"), Engine.DescribeScreen());
             Assert.Contains("125 M", Engine.DescribeScreen());

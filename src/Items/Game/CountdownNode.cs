@@ -67,9 +67,9 @@ namespace AvatarNinja.Items.Game
             {
                 Visible = true;
                 long timeLeft = stage.CountdownTimeLeft;
-                // Adds 1 so the display rounds up: 2500 ms left shows "3", and 0 to 999 ms shows
+                // Rounds up: the full 3000 ms and 2500 ms left show "3", and 1 to 1000 ms shows
                 // "1".
-                int secondsLeft = (int)(timeLeft / 1000) + 1;
+                int secondsLeft = (int)((timeLeft + 999) / 1000);
                 if (secondsLeft != lastSecondsLeft)
                 {
                     text.Text = secondsLeft.ToString();
