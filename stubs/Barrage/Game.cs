@@ -14,7 +14,6 @@ using Barrage.Render;
 using Barrage.Scenes;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
-using Microsoft.Xna.Framework.Storage;
 
 namespace Barrage.GameUtils.Game
 {

@@ -11,7 +11,6 @@ using System.Text;
 using System.Threading;
 using System.Xml;
 using Barrage.FarseerPhysics;
-using Barrage.GameUtils.Storage;
 using Barrage.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

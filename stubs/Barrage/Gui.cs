@@ -13,7 +13,6 @@ using Barrage.Global;
 using Barrage.GUI.Controls;
 using Barrage.GUI.Controls.GroupControls;
 using Barrage.GUI.Elements;
-using Barrage.Input;
 using Barrage.Language;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;

@@ -2,10 +2,8 @@
 // Barrage.Meshes, .Meshes.Text, .GameUtils.Meshes, .GameUtils.Meshes.Avatar, .Global.Vertex,
 // .Shaders, .Textures, .ContentPipeline). There is no GPU: meshes keep their settings and text,
 // and every asset is a blank placeholder handed out by name.
-using System;
 using System.Collections.Generic;
 using Barrage.ContentPipeline;
-using Barrage.Meshes.Text;
 using Barrage.Shaders;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;

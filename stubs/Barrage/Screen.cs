@@ -4,7 +4,6 @@
 // groups shown as their controls, the focused one marked "> ", and any open dialog or message.
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using Barrage.Elements;
 using Barrage.GUI.Controls;
 using Barrage.GUI.Elements;

@@ -1,6 +1,5 @@
 // Stand-in for Microsoft.Xna.Framework.Graphics of XNA 3.1. Color is real (byte channels); there
 // is no GPU, so textures, render targets and effects are plain placeholders.
-using Microsoft.Xna.Framework;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
