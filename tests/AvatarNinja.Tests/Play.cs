@@ -51,6 +51,18 @@ namespace AvatarNinja.Tests
 
         public static Stage Stage { get { return GameManager.CurrentGame.Stage; } }
 
+        /// <summary>
+        /// Plays on without a press until the stage ends; returns the score it ended with, which the
+        /// results show and the table keeps (a bonus touched as the player stops may still add later).
+        /// </summary>
+        public static long UntilTheEnd(this Engine engine)
+        {
+            long final = -1;
+            GameManager.CurrentGame.OnStageFinished += data => final = data.ScoreManager.CurrentScore;
+            engine.Until(() => final >= 0);
+            return final;
+        }
+
         /// <summary>One frame a line, and the frame that opens the next section when a line asked for one.</summary>
         public static void Press(this Engine engine, params string[] lines)
         {

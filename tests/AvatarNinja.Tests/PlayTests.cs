@@ -50,13 +50,13 @@ namespace AvatarNinja.Tests
             Assert.Contains(Play.Text("GO"), Engine.DescribeScreen());
             Assert.Contains("125 M", Engine.DescribeScreen());
 
-            engine.Until(() => Play.Stage.IsFinished);
-            Assert.True(GameManager.CurrentGame.ScoreManager.CurrentScore > 0);
+            long score = engine.UntilTheEnd();
+            Assert.True(score > 0);
             Assert.Contains(Play.Text("WORLD_RANKING_TITLE"), Engine.DescribeScreen());
             engine.Frames(185);
             string results = Engine.DescribeScreen();
             Assert.Contains(Play.Text("GAME_OVER_TITLE"), results);
-            Assert.Contains(Play.Text("SCORE") + "  " + GameManager.CurrentGame.ScoreManager.CurrentScore.ToString("#,0"), results);
+            Assert.Contains(Play.Text("SCORE") + "  " + score.ToString("#,0"), results);
             Assert.Contains(Play.Text("CRASHES") + "  " + Play.Stage.PlayerCharacter.Crashes, results);
             Assert.Contains("A " + Play.Text("RETRY") + "   B " + Play.Text("EXIT"), results);
         }

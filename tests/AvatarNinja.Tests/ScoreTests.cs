@@ -34,18 +34,10 @@ namespace AvatarNinja.Tests
             return sb.ToString();
         }
 
-        static Engine FinishARun()
-        {
-            Engine engine = Play.StartRun();
-            engine.Until(() => Play.Stage.IsFinished);
-            return engine;
-        }
-
         [Fact]
         public void ARunsScoreIsSavedAndReadBackAtTheNextStart()
         {
-            FinishARun();
-            long score = GameManager.CurrentGame.ScoreManager.CurrentScore;
+            long score = Play.StartRun().UntilTheEnd();
             uint level = Play.Stage.HazardsManager.CurrentLevel;
 
             GameHighscore saved = new FreshScores().AggregateHighscores.Cast<GameHighscore>()
@@ -168,8 +160,7 @@ namespace AvatarNinja.Tests
                 Assert.Contains((better + 1).ToString("#,0") + " " + Barrage.Global.GameMath.OrdinalFor(better + 1).ToUpper(), hud);
                 Assert.Contains((table[better - 1].Score - now).ToString("#,#"), hud);
 
-                engine.Until(() => Play.Stage.IsFinished);
-                long score = GameManager.CurrentGame.ScoreManager.CurrentScore;
+                long score = engine.UntilTheEnd();
                 int place = table.Count(h => h.Score > score) + 1;
                 engine.Frames(185);
                 Assert.Contains(Play.Text("WORLD_RANKING") + "  " + place.ToString("#,0") + Barrage.Global.GameMath.OrdinalFor(place), Engine.DescribeScreen());
