@@ -74,7 +74,8 @@ namespace Barrage.Global
             Stopwatch watch = Stopwatch.StartNew();
             for (long frame = 1; !exiting; frame++)
             {
-                // A frame that opens a section takes no line, so each new screen is shown before any press reaches it.
+                // A frame that opens a section takes no line, so each new screen is shown before
+                // any press reaches it.
                 string line = null;
                 if (Game.NextGameSection == null && Game.NextGameSectionId < 0 && !lines.TryTake(out line) && lines.IsCompleted)
                     break;
