@@ -161,17 +161,14 @@ namespace Barrage.GameUtils.Sections
 
 namespace Barrage.GameUtils.Awards
 {
-    /// <summary>The game's awards and which of them each gamer has; the game defines none.</summary>
+    /// <summary>The game's awards and which of them each gamer has; the game defines none, so nobody has any.</summary>
     public class AwardManager
     {
-        readonly Dictionary<string, List<string>> unlocked = new Dictionary<string, List<string>>();
-
         public static AwardManager Instance { get; } = new AwardManager();
 
         internal IEnumerable<string> AwardsOf(string gamer)
         {
-            List<string> awards;
-            return unlocked.TryGetValue(gamer, out awards) ? awards : new List<string>();
+            return new string[0];
         }
 
         /// <summary>Checks the award conditions; with no awards defined, none can be won.</summary>
@@ -179,16 +176,11 @@ namespace Barrage.GameUtils.Awards
         {
         }
 
-        /// <summary>Writes each gamer's awards to awards.txt in the storage container, a line a gamer.</summary>
+        /// <summary>Writes the gamers' awards, a line a gamer, to awards.txt in the storage container.</summary>
         public void Save()
         {
             StorageManager.Instance.Exec((container, parameters) =>
-            {
-                List<string> lines = new List<string>();
-                foreach (KeyValuePair<string, List<string>> gamer in unlocked)
-                    lines.Add(gamer.Key + ";" + string.Join(";", gamer.Value));
-                File.WriteAllLines(Path.Combine(container.Path, "awards.txt"), lines);
-            }, null, StorageManager.IOType.Write);
+                File.WriteAllLines(Path.Combine(container.Path, "awards.txt"), new string[0]), null, StorageManager.IOType.Write);
         }
     }
 
