@@ -440,9 +440,8 @@ namespace AvatarNinja.Logic
         // Destructor
         ~Stage()
         {
-            // The finalizer runs the full Dispose, which returns entities to the pools and
-            // disposes the player character.
-            Dispose();
+            // Nothing is released here: the entities and the player character are managed and
+            // go back to the pools only through Dispose, on the game thread.
         }
 
         // Disposes the object
@@ -502,6 +501,7 @@ namespace AvatarNinja.Logic
             stageTimer = null;
             // A disposed stage reports Finished, so IsFinished is true after Dispose.
             state = StageState.Finished;
+            GC.SuppressFinalize(this);
         }
     }
 }

@@ -63,10 +63,9 @@ namespace AvatarNinja.Sections
             Layout.AddControl(credits);
 
             var buttonInstructions = new ButtonInstructions(Layout);
-            // The hint text lists cancel as going back and the other direction as turning the
-            // page.
-            buttonInstructions.Instructions.Add(new KeyValuePair<ButtonInstructions.InstructionsButtons, string>(ButtonInstructions.InstructionsButtons.RightArrow, LanguageExtender.Translate("BACK")));
-            buttonInstructions.Instructions.Add(new KeyValuePair<ButtonInstructions.InstructionsButtons, string>(ButtonInstructions.InstructionsButtons.LeftArrow, LanguageExtender.Translate("NEXT_PAGE")));
+            // The hint text lists cancel as going back and OK as turning the page.
+            buttonInstructions.Instructions.Add(new KeyValuePair<ButtonInstructions.InstructionsButtons, string>(ButtonInstructions.InstructionsButtons.Cancel, LanguageExtender.Translate("BACK")));
+            buttonInstructions.Instructions.Add(new KeyValuePair<ButtonInstructions.InstructionsButtons, string>(ButtonInstructions.InstructionsButtons.OK, LanguageExtender.Translate("NEXT_PAGE")));
             Layout.AddControl(buttonInstructions);
         }
 

@@ -410,7 +410,7 @@ namespace Barrage.GUI.Controls
     /// <summary>The list of pad buttons and what they do, shown at the foot of a screen.</summary>
     public class ButtonInstructions : Control
     {
-        public enum InstructionsButtons { OK, Cancel, JUMP, A, ButtonA, ButtonB, ButtonY, Start, Up, Right, LeftArrow, RightArrow }
+        public enum InstructionsButtons { OK, Cancel, JUMP, A, ButtonA, ButtonB, ButtonY, Start, Up, Right }
 
         public ButtonInstructions(Layout layout) : base(layout)
         {
@@ -428,9 +428,7 @@ namespace Barrage.GUI.Controls
                 case InstructionsButtons.ButtonY: return "Y";
                 case InstructionsButtons.Start: return "START";
                 case InstructionsButtons.Up: return "UP";
-                case InstructionsButtons.Right:
-                case InstructionsButtons.RightArrow: return "RIGHT";
-                case InstructionsButtons.LeftArrow: return "LEFT";
+                case InstructionsButtons.Right: return "RIGHT";
                 default: return "A";
             }
         }

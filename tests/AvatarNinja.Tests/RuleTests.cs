@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using AvatarNinja.Items.Game;
 using AvatarNinja.Logic;
 using AvatarNinja.Logic.Entities;
 using AvatarNinja.Logic.Patterns;
@@ -41,6 +43,13 @@ namespace AvatarNinja.Tests
             Assert.Equal(4, rest.Count(p => p.Weight == 0));
             // The high variants, 7 plain and the 6 mixed ones, run on special bonuses.
             Assert.Equal(13, rest.Count(p => p.BonusPositions.ContainsKey(BonusType.LowSpecialBonus) && p.BonusPositions[BonusType.LowSpecialBonus].Count > 0));
+
+            // At level 6 the first middle wall stands between high woods at 5 to 8: bonuses on both sides, none on the wall.
+            lists = Lists();
+            new MiddleWallPatternGenerator().Generate(6, lists);
+            HazardPattern middle = lists[HazardPatternType.Hard][0];
+            Assert.Equal(new[] { 6.5f }, middle.HazardPositions[HazardType.Wall]);
+            Assert.Equal(new[] { 0.5f, 1.5f, 2.5f, 3.5f, 4.5f, 5.5f, 7.5f, 8.5f, 9.5f, 10.5f, 11.5f, 12.5f }, middle.BonusPositions[BonusType.LowBonus]);
         }
 
         [Fact]
@@ -78,6 +87,16 @@ namespace AvatarNinja.Tests
             Assert.Equal(GameGlobals.CrashInvincibilityDuration, player.InvincibleTimeLeft);
             player.Crashed();
             Assert.Equal(crashes + 1, player.Crashes);
+
+            // The HUD's bars shrink from the frame's left edge, as the full bars start.
+            RythmBar hudBar = new RythmBar(Play.Stage);
+            hudBar.Update();
+            foreach (var (name, value) in new[] { ("bar", player.Concentration), ("bar2", player.Rythm) })
+            {
+                var bar = (Barrage.Meshes.BorderedRectangle)typeof(RythmBar).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(hudBar);
+                Assert.Equal(-90, bar.Offset.X);
+                Assert.Equal(180 * value, bar.Size.X, 3);
+            }
 
             rythm = player.Rythm;
             engine.Step("a");

@@ -133,12 +133,13 @@ namespace AvatarNinja.Items.Game
         private long lastNextUpdate = 0;
         protected override void DoUpdate()
         {
-            // This node is hidden while the stage is starting or finished. base.DoUpdate is called
-            // here and again at the end, so in these states it runs twice per frame.
+            // This node is hidden while the stage is starting or finished; in these states only its
+            // children update, once, and the texts are left as they are.
             if (stage.StageState == StageState.Finished || stage.StageState == StageState.Starting)
             {
                 Visible = false;
                 base.DoUpdate();
+                return;
             }
             else Visible = true;
 

@@ -42,9 +42,9 @@ namespace AvatarNinja.Items.Game
             float percent = stage.PlayerCharacter.Concentration;
             // Width scales with the value, e.g. 0.5 gives 90 units wide.
             bar.Size = new Vector2(180 * percent, bar.Size.Y);
-            // Left edge stays fixed: the offset for 0.5 is -190 + 45 = -145. Values outside 0 to 1
+            // Left edge stays fixed at -90, where the full bar starts. Values outside 0 to 1
             // make the bar longer than the frame or reversed.
-            bar.Offset = new Vector2(-90 - 100 + percent * 90, bar.Offset.Y);
+            bar.Offset = new Vector2(-90, bar.Offset.Y);
             if (stage.PlayerCharacter.IsRecoveringConcentration)
             {
                 // While concentration recovers the bar pulses between two blues, sin(8t) mapped to
@@ -58,7 +58,7 @@ namespace AvatarNinja.Items.Game
 
             percent = stage.PlayerCharacter.Rythm;
             bar2.Size = new Vector2(180 * percent, bar2.Size.Y);
-            bar2.Offset = new Vector2(-90 - 100 + percent * 90, bar2.Offset.Y);
+            bar2.Offset = new Vector2(-90, bar2.Offset.Y);
             // Perfect rhythm pulses the lower bar between two reds at the same rate.
             if (stage.PlayerCharacter.IsPerfectRythm)
             {

@@ -29,20 +29,20 @@ namespace AvatarNinja.Items.Menu
 
             if (currentPos == -1)
             {
-                // Next(39) yields 0 to 38, so state 39 is never the starting one.
-                currentPos = Barrage.Global.GameMath.Random.Next(39);
+                // Next(40) yields any of the 40 states, 0 to 39.
+                currentPos = Barrage.Global.GameMath.Random.Next(40);
                 GetData(currentPos, out yawPitchRoll, out radius);
             }
         }
 
         /// <summary>
-        /// Picks among the other 39 states: drawing from 38 and skipping past the current value
+        /// Picks among the other 39 states: drawing from 39 and skipping past the current value
         /// guarantees a change.
         /// </summary>
         public void ChangeViewpoint()
         {
             int newPos;
-            newPos = Barrage.Global.GameMath.Random.Next(38);
+            newPos = Barrage.Global.GameMath.Random.Next(39);
             if (newPos >= currentPos)
             {
                 newPos++;

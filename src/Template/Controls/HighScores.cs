@@ -58,7 +58,7 @@ namespace AvatarNinja.Template.Controls
         // Updates the control with new data
         private void updateData()
         {
-            // With no player index registered, the FRIENDS view keeps the previous scoreCount.
+            // With no player index registered, the FRIENDS view shows no scores.
             if(currentOption == 2)
             {
                 List<PlayerIndex> indices = Barrage.Input.Controls.PlayerIndices;
@@ -67,7 +67,8 @@ namespace AvatarNinja.Template.Controls
                     PlayerIndex index = indices[0];
                     scoreCount = GameP2PScoreManager.Instance.GetFriendHighScores(scores, index);
                 }
-                
+                else
+                    scoreCount = 0;
             }
             else
                 scoreCount = GameP2PScoreManager.Instance.GetHighscores(scores, currentOption == 1);

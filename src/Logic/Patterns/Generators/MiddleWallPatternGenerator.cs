@@ -48,8 +48,8 @@ namespace AvatarNinja.Logic.Patterns.Generators
                         {
                             if (hazard == 0)
                             {
-                                GeneratorUtils.GenerateBonus(lowBonus, currentSpace, currentSpace + hazardSpace, pattern);
-                                GeneratorUtils.GenerateBonus(lowBonus, currentSpace + hazardSpace + 1, currentSpace + safeSpace, pattern);
+                                GeneratorUtils.GenerateBonus(lowBonus, currentSpace, currentSpace + hazardSpace / 2, pattern);
+                                GeneratorUtils.GenerateBonus(lowBonus, currentSpace + hazardSpace / 2 + 1, currentSpace + safeSpace, pattern);
                                 GeneratorUtils.GenerateHazard(HazardType.HighWood, currentSpace, currentSpace + hazardSpace / 2, pattern);
                                 GeneratorUtils.GenerateHazard(HazardType.HighWood, currentSpace + hazardSpace / 2 + 1, currentSpace + safeSpace, pattern);
                                 GeneratorUtils.GenerateHazard(HazardType.Wall, currentSpace + hazardSpace / 2, currentSpace + hazardSpace / 2 + 1, pattern, 1);
@@ -65,8 +65,8 @@ namespace AvatarNinja.Logic.Patterns.Generators
                         {
                             if (hazard == 0)
                             {
-                                GeneratorUtils.GenerateBonus(highBonus, currentSpace, currentSpace + hazardSpace, pattern);
-                                GeneratorUtils.GenerateBonus(highBonus, currentSpace + hazardSpace + 1, currentSpace + safeSpace, pattern);
+                                GeneratorUtils.GenerateBonus(highBonus, currentSpace, currentSpace + hazardSpace / 2, pattern);
+                                GeneratorUtils.GenerateBonus(highBonus, currentSpace + hazardSpace / 2 + 1, currentSpace + safeSpace, pattern);
                                 GeneratorUtils.GenerateHazard(HazardType.FloatingLog, currentSpace, currentSpace + hazardSpace / 2, pattern);
                                 GeneratorUtils.GenerateHazard(HazardType.FloatingLog, currentSpace + hazardSpace / 2 + 1, currentSpace + safeSpace, pattern);
                                 GeneratorUtils.GenerateHazard(HazardType.Wall, currentSpace + hazardSpace / 2, currentSpace + hazardSpace / 2 + 1, pattern, 1);
