@@ -154,12 +154,5 @@ namespace AvatarNinja.Template.Controls
         }
 
         #endregion
-
-        struct HighScoreEntry
-        {
-            public TextMesh gamertag;
-            public TextMesh score;
-            public TextMesh level;
-        }
     }
 }
