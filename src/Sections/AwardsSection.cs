@@ -25,7 +25,7 @@ namespace AvatarNinja.Sections
     {
         const string MainGroup = "MainGroup";
 
-        public override int Id { get { return 16; } }
+        public override int Id { get { return ExtendedGameState.Awards; } }
 
         public AwardsSection(PlayerIndex playerIndex)
             : base(new Barrage.GUI.Layout(LanguageManager.Texts["AWARDS_TITLE"], ExtendedGameTemplate.Template))
@@ -56,7 +56,7 @@ namespace AvatarNinja.Sections
 
         void Back()
         {
-            Engine.Game.NextGameSectionId = 9;
+            Engine.Game.NextGameSectionId = ExtendedGameState.Extras;
         }
 
         public override void MainLoop()

@@ -22,7 +22,7 @@ namespace AvatarNinja.Sections
     {
         const string MainGroup = "MainGroup";
 
-        public override int Id { get { return 10; } }
+        public override int Id { get { return ExtendedGameState.HowToPlay; } }
 
         public GameInstructionsSection()
             : base(new Barrage.GUI.Layout(LanguageManager.Texts["HOW_TO_PLAY_TITLE"], ExtendedGameTemplate.Template))
@@ -71,7 +71,7 @@ namespace AvatarNinja.Sections
 
         void Back()
         {
-            Engine.Game.NextGameSectionId = 9;
+            Engine.Game.NextGameSectionId = ExtendedGameState.Extras;
         }
 
         public override void MainLoop()

@@ -20,7 +20,7 @@ namespace AvatarNinja.Sections
         const string HighScores = "MainGroup/HighScores";
         const string PageSelector = "MainGroup/Page";
 
-        public override int Id { get { return 13; } }
+        public override int Id { get { return ExtendedGameState.HighScores; } }
 
         public HighScoresSection()
             : base("HighScores")

@@ -45,7 +45,7 @@ namespace AvatarNinja.Sections
 
         public override int Id
         {
-            get { return 0; }
+            get { return (int)BarrageSectionIds.MainMenu; }
         }
 
         public MainMenuSection()
@@ -95,13 +95,13 @@ namespace AvatarNinja.Sections
         {
             // The player who pressed is bound as the controlling index before switching sections.
             Controls.SetIndex(whoPressed);
-            Barrage.Global.Engine.Game.NextGameSectionId = 8;
+            Barrage.Global.Engine.Game.NextGameSectionId = ExtendedGameState.Settings;
         }
 
         private void ExtrasButtonClick(Button button, Microsoft.Xna.Framework.PlayerIndex whoPressed)
         {
             Controls.SetIndex(whoPressed);
-            Barrage.Global.Engine.Game.NextGameSectionId = 9;
+            Barrage.Global.Engine.Game.NextGameSectionId = ExtendedGameState.Extras;
         }
 
         private void OnExitDialog(DialogResult result, Microsoft.Xna.Framework.PlayerIndex whoPressed)
@@ -118,12 +118,12 @@ namespace AvatarNinja.Sections
             GameManager.SetConfig(config);
             // The index is read back from CurrentConfig, which is the config set just above.
             Controls.SetIndex(GameManager.CurrentConfig.PlayerIndex);
-            Barrage.Global.Engine.Game.NextGameSectionId = 6;
+            Barrage.Global.Engine.Game.NextGameSectionId = ExtendedGameState.Loading;
         }
 
         private void CoopButtonClick(Button button, Microsoft.Xna.Framework.PlayerIndex whoPressed)
         {
-            Barrage.Global.Engine.Game.NextGameSectionId = 6;
+            Barrage.Global.Engine.Game.NextGameSectionId = ExtendedGameState.Loading;
         }
 
         private void CheckPurchaseButton()

@@ -22,7 +22,7 @@ namespace AvatarNinja.Sections
         const string MusicVolumeSelector = "MainMenuGroup/Music";
         const string VibrationSelector = "MainMenuGroup/Vibration";
 
-        public override int Id { get { return 8; } }
+        public override int Id { get { return ExtendedGameState.Settings; } }
 
         public SettingsSection()
             : base("Settings")

@@ -116,7 +116,7 @@ namespace AvatarNinja.Sections
 
         public override int Id
         {
-            get { return 5; }
+            get { return ExtendedGameState.Playing; }
         }
 
         public override void InitSection()
