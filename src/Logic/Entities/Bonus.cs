@@ -17,7 +17,7 @@ namespace AvatarNinja.Logic.Entities
         /// </summary>
         public static float GetHeight(BonusType bonusType)
         {
-            return bonusType == BonusType.HighBonus || bonusType == BonusType.HighSpecialBonus ? 2.0f : 0.5f;
+            return bonusType == BonusType.HighBonus || bonusType == BonusType.HighSpecialBonus ? GameGlobals.HighBonusHeight : GameGlobals.LowBonusHeight;
         }
 
         public BonusType BonusType { get { return bonusType; } }

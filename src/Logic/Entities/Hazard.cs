@@ -22,11 +22,11 @@ namespace AvatarNinja.Logic.Entities
             switch (type)
             {
                 case HazardType.HighWood:
-                    return 1.25f;
+                    return GameGlobals.HighHazardHeight;
                 case HazardType.Wall:
-                    return 1f;
+                    return GameGlobals.WallHeight;
             }
-            return 0;
+            return GameGlobals.LowHazardHeight;
         }
 
         public static Vector2 GetSize(HazardType type)

@@ -56,7 +56,7 @@ namespace AvatarNinja.Logic.Entities
         /// Starts far enough in the past that no invincibility window is active at the start; the
         /// longest window is 6000 ms.
         /// </summary>
-        long invincibleStart = -6000;
+        long invincibleStart = -GameGlobals.InvincibilityDuration;
         bool invulnerabilityDueToCrash = false;
         long lastCrash = -6000;
         bool shielded = false;
@@ -64,12 +64,12 @@ namespace AvatarNinja.Logic.Entities
         /// Start times sit at minus their window length (15000, 20000), so the matching Is...
         /// checks start out false when the timer begins at zero.
         /// </summary>
-        long lastPerfectRythm = -15000;
-        long lastRecoverConcentration = -20000;
+        long lastPerfectRythm = -GameGlobals.PerfectRythmDuration;
+        long lastRecoverConcentration = -GameGlobals.RecoverConcentrationDuration;
         uint pressedButtons = 0;
         float rythm = 1;
         float concentration = 1;
-        long extraMultiplierStart = -15000;
+        long extraMultiplierStart = -GameGlobals.ExtraMultiplierDuration;
 
         // Player state machine
         PlayerCharacterState state = PlayerCharacterState.Running;
@@ -83,7 +83,7 @@ namespace AvatarNinja.Logic.Entities
         public PlayerCharacter(PlayerIndex owner) : base(GameGlobals.PlayerSize)
         {
             this.owner = owner;
-            SetSpeed(5f);
+            SetSpeed(GameGlobals.InitialPlayerSpeed);
         }
         #region Physics
         protected override void InitPhysics(Vector2 size)
@@ -145,8 +145,8 @@ namespace AvatarNinja.Logic.Entities
             crashes++;
             // Rythm loses a third and concentration a quarter; both are clamped back into [0, 1]
             // on the next UpdateRythm call.
-            rythm -= 0.33f;
-            concentration -= 0.25f;
+            rythm -= GameGlobals.CrashRythmLoss;
+            concentration -= GameGlobals.CrashConcentrationLoss;
             if (AvatarNinja.Config.GameConfig.VibrationEnabled)
                 Gamepad.Instance(owner).vibrateFor(0.6f, 0.6f, 500);
             if (OnCrash != null) OnCrash(this);
@@ -189,14 +189,14 @@ namespace AvatarNinja.Logic.Entities
                 {
                     case PlayerCharacterState.Jumping:
                         // Ends jumping animation
-                        if (tt - actionStart > 600)
+                        if (tt - actionStart > GameGlobals.JumpTime)
                         {
                             EndJump();
                         }
                         // Continues jumping animation
                         else
                         {
-                            SetJumpPosition((tt - actionStart) / 600f);
+                            SetJumpPosition((tt - actionStart) / (float)GameGlobals.JumpTime);
                         }
                         break;
                     
@@ -205,7 +205,7 @@ namespace AvatarNinja.Logic.Entities
                         if (!UpdateJump())
                         {
                             // Ends ducking or.. Continue ducking
-                            if (tt - actionStart > 600)
+                            if (tt - actionStart > GameGlobals.DuckTime)
                             {
                                 EndDuck();
                                 // After the duck ends, the state is Running again, so a held B can
@@ -257,12 +257,12 @@ namespace AvatarNinja.Logic.Entities
         void UpdateMultiplier()
         {
             // Distance is weighted by rythm: 1x at rythm 0 and up to 1.5x at rythm 1.
-            distanceAlive += Speed * Stage.Timer.LastIntervalSeconds * GameMath.Interpolate(1f, 1.5f, Rythm);
+            distanceAlive += Speed * Stage.Timer.LastIntervalSeconds * GameMath.Interpolate(1f, GameGlobals.RythmScoreMultiplierFactor, Rythm);
             // Gives +0.1 for every 50 units. For example, distanceAlive 250 gives 1.5, and 6.5
             // while the extra multiplier is active. Crashed resets distanceAlive, which drops it
             // back to 1.
             multiplier = 1 + distanceAlive / 50f * 0.1f;
-            if (IsExtraMultiplier) multiplier += 5f;
+            if (IsExtraMultiplier) multiplier += GameGlobals.ExtraMultiplierBonus;
         }
 
         private void UpdateShuriken()
@@ -305,8 +305,8 @@ namespace AvatarNinja.Logic.Entities
             // Arc height is 1.2·sin(πp)·0.85, capped at 0.85. The cap holds from about p=0.31 to
             // p=0.69, giving a flat top. At p=0.5 the raw value is 1.02, which is capped to 0.85.
             SetYPos(Math.Min(
-                0.85f,
-                1.2f * (float)Math.Sin(progress * Math.PI) * 0.85f));
+                GameGlobals.JumpHeight,
+                1.2f * (float)Math.Sin(progress * Math.PI) * GameGlobals.JumpHeight));
         }
 
         /// <summary>
@@ -352,8 +352,8 @@ namespace AvatarNinja.Logic.Entities
                 // Full concentration slows rythm loss to 0.04 per second. At zero concentration it
                 // is 0.1 per second.
                 return GameMath.Interpolate(
-                    0.1f,
-                    0.04f,
+                    GameGlobals.MaxRythmLossSpeed,
+                    GameGlobals.MinRythmLossSpeed,
                     concentration);
             }
         }
@@ -375,7 +375,7 @@ namespace AvatarNinja.Logic.Entities
                 this.pressedButtons++;
                 // Each A press adds 0.02. The result is clamped to [0, 1], so extra presses at
                 // full rythm are lost.
-                newRythm += 0.02f;
+                newRythm += GameGlobals.RythmStepIncrease;
             }
             rythm = GameMath.Clamp(0f, 1f, newRythm);
 
@@ -388,7 +388,7 @@ namespace AvatarNinja.Logic.Entities
             }
             else
             {
-                newConcentration = concentration + 0.0125f * Stage.Timer.LastIntervalSeconds;
+                newConcentration = concentration + GameGlobals.ConcentrationRecoverSpeed * Stage.Timer.LastIntervalSeconds;
             }
             concentration = GameMath.Clamp(0f, 1f, newConcentration);
         }
@@ -400,7 +400,7 @@ namespace AvatarNinja.Logic.Entities
             get
             {
                 // The extra multiplier lasts 15000 ms from its start.
-                return extraMultiplierStart + 15000 > Stage.Timer.TotalTime;
+                return extraMultiplierStart + GameGlobals.ExtraMultiplierDuration > Stage.Timer.TotalTime;
             }
         }
 
@@ -410,7 +410,7 @@ namespace AvatarNinja.Logic.Entities
             {
                 // This goes negative once the bonus has expired; callers should check
                 // IsExtraMultiplier first.
-                return extraMultiplierStart + 15000 - Stage.Timer.TotalTime;
+                return extraMultiplierStart + GameGlobals.ExtraMultiplierDuration - Stage.Timer.TotalTime;
             }
         }
 
@@ -437,9 +437,9 @@ namespace AvatarNinja.Logic.Entities
         /// </summary>
         private void EndPowerUps()
         {
-            extraMultiplierStart = -15000;
-            lastRecoverConcentration = -20000;
-            lastPerfectRythm = -15000;
+            extraMultiplierStart = -GameGlobals.ExtraMultiplierDuration;
+            lastRecoverConcentration = -GameGlobals.RecoverConcentrationDuration;
+            lastPerfectRythm = -GameGlobals.PerfectRythmDuration;
             shielded = false;
         }
 
@@ -477,12 +477,12 @@ namespace AvatarNinja.Logic.Entities
         public bool IsInvincible
         {
             // Crash invincibility lasts 2000 ms; any other invincibility lasts 6000 ms.
-            get { return invincibleStart + (invulnerabilityDueToCrash ? 2000 : 6000) > Stage.Timer.TotalTime; }
+            get { return invincibleStart + (invulnerabilityDueToCrash ? GameGlobals.CrashInvincibilityDuration : GameGlobals.InvincibilityDuration) > Stage.Timer.TotalTime; }
         }
 
         public long InvincibleTimeLeft
         {
-            get { return invincibleStart + (invulnerabilityDueToCrash ? 2000 : 6000) - Stage.Timer.TotalTime; }
+            get { return invincibleStart + (invulnerabilityDueToCrash ? GameGlobals.CrashInvincibilityDuration : GameGlobals.InvincibilityDuration) - Stage.Timer.TotalTime; }
         }
 
         public bool InvulnerabilityDueToCrash
@@ -495,12 +495,12 @@ namespace AvatarNinja.Logic.Entities
         }
         public bool IsPerfectRythm
         {
-            get { return lastPerfectRythm + 15000 > Stage.Timer.TotalTime; }
+            get { return lastPerfectRythm + GameGlobals.PerfectRythmDuration > Stage.Timer.TotalTime; }
         }
 
         public long PerfectRythmTimeLeft
         {
-            get { return lastPerfectRythm + 15000 - Stage.Timer.TotalTime; }
+            get { return lastPerfectRythm + GameGlobals.PerfectRythmDuration - Stage.Timer.TotalTime; }
         }
         public long LastRecoverConcentration
         {
@@ -508,12 +508,12 @@ namespace AvatarNinja.Logic.Entities
         }
         public bool IsRecoveringConcentration
         {
-            get { return lastRecoverConcentration + 20000 > Stage.Timer.TotalTime; }
+            get { return lastRecoverConcentration + GameGlobals.RecoverConcentrationDuration > Stage.Timer.TotalTime; }
         }
 
         public long RecoverConcentrationTimeLeft
         {
-            get { return lastRecoverConcentration + 20000 - Stage.Timer.TotalTime; }
+            get { return lastRecoverConcentration + GameGlobals.RecoverConcentrationDuration - Stage.Timer.TotalTime; }
         }
         public bool Shielded
         {

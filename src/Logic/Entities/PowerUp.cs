@@ -20,7 +20,7 @@ namespace AvatarNinja.Logic.Entities
         {
             this.powerUpType = powerUpType;
             // Placed at the given distance along the track with a fixed height of 2.
-            Init(stage, new Vector2(position, 2f));
+            Init(stage, new Vector2(position, GameGlobals.PowerUpHeight));
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace AvatarNinja.Logic.Entities
                     break;
                 case PowerUpType.ExtraScore:
                     // A fixed 250,000 bonus, no matter the level or multiplier.
-                    Stage.AddScore(250000);
+                    Stage.AddScore(GameGlobals.ExtraScoreBonus);
                     break;
                 case PowerUpType.Invulnerability:
                     Stage.PlayerCharacter.SetInvincible(false);
