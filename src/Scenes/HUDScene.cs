@@ -20,7 +20,7 @@ namespace AvatarNinja.Scenes
         public delegate void FinishConfirmation(EFinishAction action);
 
         /// <summary>
-        /// Presumably milliseconds given the uint type; callers define the unit.
+        /// Milliseconds the results show the place reached before the score chart and the buttons.
         /// </summary>
         public const uint GameEndLingerTime = 3000;
 

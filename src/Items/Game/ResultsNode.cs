@@ -220,7 +220,7 @@ namespace AvatarNinja.Items.Game
             {
                 long currentTime = Timer.DefaultTimer.TotalTime;
 
-                uint startShowMeter = 3000;
+                uint startShowMeter = HUDScene.GameEndLingerTime;
                 // Text and visibility are set again every frame, so the phase follows the clock
                 // alone.
                 if (currentTime - showTime > startShowMeter)

@@ -30,7 +30,7 @@ namespace AvatarNinja.Items.Menu
             if (currentPos == -1)
             {
                 // Next(40) yields any of the 40 states, 0 to 39.
-                currentPos = Barrage.Global.GameMath.Random.Next(40);
+                currentPos = Barrage.Global.GameMath.Random.Next(POS_COUNT);
                 GetData(currentPos, out yawPitchRoll, out radius);
             }
         }
@@ -42,7 +42,7 @@ namespace AvatarNinja.Items.Menu
         public void ChangeViewpoint()
         {
             int newPos;
-            newPos = Barrage.Global.GameMath.Random.Next(39);
+            newPos = Barrage.Global.GameMath.Random.Next(POS_COUNT - 1);
             if (newPos >= currentPos)
             {
                 newPos++;
