@@ -68,7 +68,7 @@ namespace AvatarNinja.Logic
             currentLevel = level;
 
             // Speed is base (5m/s) + 1 per level
-            playerSpeed = GameGlobals.InitialPlayerSpeed + (float)(level - 1u);
+            playerSpeed = GameGlobals.InitialPlayerSpeed + (level - 1u);
 
             // Store the current distance to create end level
             initialDistance = stage.PlayerCharacter.Position.X;

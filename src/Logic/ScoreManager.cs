@@ -41,7 +41,7 @@ namespace AvatarNinja.Logic
         /// </summary>
         private void OnBonusScore(Stage s, uint extraScore)
         {
-            score += (uint)((float)extraScore * stage.PlayerCharacter.Multiplier); 
+            score += (uint)(extraScore * stage.PlayerCharacter.Multiplier); 
             // Listeners get the unscaled amount, not the amount added to the score.
             Invoke(extraScore);
         }

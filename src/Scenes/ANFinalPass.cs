@@ -36,7 +36,7 @@ namespace AvatarNinja.Scenes
         public ANFinalPass(Texture2D texture, Stage stage) : base(false)
         {
             this.stage = stage;
-            ppScene = new PostprocessScene((Texture)texture, Barrage.Shaders.ShaderManager.Shaders["ANFinal"]);
+            ppScene = new PostprocessScene(texture, Barrage.Shaders.ShaderManager.Shaders["ANFinal"]);
 
             // Slot 0 holds the crash flash and slot 1 the danger warning; both must exist before
             // Render writes them by index.

@@ -75,7 +75,7 @@ namespace AvatarNinja.Sections
             bgAvatarSceneRP.Clear();
             // Magenta fill colour for the avatar render target, behind everything the avatar scene
             // draws.
-            bgAvatarSceneRP.BackgroundColor = new Color((byte)255, (byte)0, (byte)255);
+            bgAvatarSceneRP.BackgroundColor = new Color(255, 0, 255);
             bgAvatarSceneRP.MustClearColor = true;
             bgAvatarSceneRP.MustClearDepth = true;
             bgAvatarSceneRP.addSource(this.bgAvatarScene);

@@ -179,7 +179,7 @@ namespace AvatarNinja.Sections
             bp.BloomMultiplier = 1.5f;
             // Bloom reads the antialiased scene, and ANFinalPass reads the bloom output, so the
             // render processes are added in this order.
-            bp.SetSource((Microsoft.Xna.Framework.Graphics.Texture2D)antialiasPass.RenderTarget.GetTexture());
+            bp.SetSource(antialiasPass.RenderTarget.GetTexture());
             AddRenderProcess(bp);
             
             RenderProcess finalpp = new RenderProcess();
@@ -191,7 +191,7 @@ namespace AvatarNinja.Sections
             finalpp.addSource(Barrage.GameUtils.Awards.AwardsScene.Instance);
             finalpp.addIntermediatePass(reflectionPass);
             
-            finalPP = new ANFinalPass((Microsoft.Xna.Framework.Graphics.Texture2D)bp.RenderTarget.GetTexture(), stage);
+            finalPP = new ANFinalPass(bp.RenderTarget.GetTexture(), stage);
             finalPP.Color = new Color(249, 213, 71);
             finalpp.addIntermediatePass(finalPP);
 

@@ -57,9 +57,9 @@ namespace AvatarNinja.Template
 
         #region Menu Info
 
-        public static Color LightGreen = new Color((byte)155, (byte)255, (byte)66);
+        public static Color LightGreen = new Color(155, 255, 66);
 
-        public static Color LightRed = new Color((byte)255, (byte)123, (byte)50);
+        public static Color LightRed = new Color(255, 123, 50);
 
         private static BitmapFont menuFont = null;
 
@@ -83,11 +83,11 @@ namespace AvatarNinja.Template
 
         #region HUD Info
 
-        public static Color HUDTitleColor = new Color((byte)200, (byte)20, (byte)20);
+        public static Color HUDTitleColor = new Color(200, 20, 20);
 
-        public static Color HUDColor = new Color((byte)255, (byte)255, (byte)255);
+        public static Color HUDColor = new Color(255, 255, 255);
 
-        public static Color HUDChangedColor = new Color((byte)200, (byte)200, (byte)20);
+        public static Color HUDChangedColor = new Color(200, 200, 20);
 
         private static BitmapFont hudFont = null;
 

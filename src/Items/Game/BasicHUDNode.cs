@@ -181,7 +181,7 @@ namespace AvatarNinja.Items.Game
             multiplier.Diffuse = Color.Lerp(multiplier.Diffuse, ExtendedGameTemplate.HUDColor, 0.1f);
 
             // Global
-            int pos = (int)(GameP2PScoreManager.Instance.PositionForScore(newScore)) + 1;
+            int pos = GameP2PScoreManager.Instance.PositionForScore(newScore) + 1;
             
             // In trial mode both rank fields show the trial text in place of numbers.
             if (Guide.IsTrialMode)

@@ -59,7 +59,7 @@ namespace AvatarNinja.Items.Game
                 // 250 left, the amplitude is 0.25. Only the look target is jittered, not the eye.
                 long timeSpan = stage.PlayerCharacter.LastCrash + 500 - this.stage.Timer.TotalTime;
                 if (timeSpan > 0)
-                    playerPosition += GameMath.RandomVector3() * 0.5f * ((float)timeSpan / 500f);
+                    playerPosition += GameMath.RandomVector3() * 0.5f * (timeSpan / 500f);
             }
 
             motion.Matrix = Matrix.CreateLookAt(position, playerPosition, Vector3.Up);

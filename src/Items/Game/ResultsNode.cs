@@ -238,8 +238,8 @@ namespace AvatarNinja.Items.Game
                     {
                         // Splat shrinks from 3 to 2 and the title from 1.25 to 1 over 125 ms;
                         // halfway, 62 ms in, they are about 2.5 and 1.125.
-                        this.splatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3f, 2f, (float)(currentTime - (showTime + startShowMeter)) / 125f));
-                        this.gameOverNode.Motion.Scale = new Vector3(GameMath.Interpolate(1.25f, 1, (float)(currentTime - (showTime + startShowMeter)) / 125f));
+                        this.splatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3f, 2f, (currentTime - (showTime + startShowMeter)) / 125f));
+                        this.gameOverNode.Motion.Scale = new Vector3(GameMath.Interpolate(1.25f, 1, (currentTime - (showTime + startShowMeter)) / 125f));
                     }
                 }
                 else
@@ -259,11 +259,11 @@ namespace AvatarNinja.Items.Game
                     }
                     else
                     {
-                        this.finishSplatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3f, 1f, (float)(currentTime - showTime) / 125f));
-                        this.finishPlaceNode.Motion.Scale = new Vector3(GameMath.Interpolate(2f, 1f, (float)(currentTime - showTime) / 125f));
+                        this.finishSplatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3f, 1f, (currentTime - showTime) / 125f));
+                        this.finishPlaceNode.Motion.Scale = new Vector3(GameMath.Interpolate(2f, 1f, (currentTime - showTime) / 125f));
 
-                        this.splatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3f, 2f, (float)(currentTime - showTime) / 125f));
-                        this.gameOverNode.Motion.Scale = new Vector3(GameMath.Interpolate(1.25f, 1, (float)(currentTime - showTime) / 125f));
+                        this.splatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3f, 2f, (currentTime - showTime) / 125f));
+                        this.gameOverNode.Motion.Scale = new Vector3(GameMath.Interpolate(1.25f, 1, (currentTime - showTime) / 125f));
                     }
                 }
 

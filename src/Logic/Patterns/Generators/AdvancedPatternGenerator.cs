@@ -45,7 +45,7 @@ namespace AvatarNinja.Logic.Patterns.Generators
                         currentSpace += spaceBetweenHazards;
                     }
 
-                    int mod = (int)((double)i / Math.Pow(3, (double)hazard)) % (3);
+                    int mod = (int)(i / Math.Pow(3, hazard)) % 3;
                     switch (mod)
                     {
                         case 0:

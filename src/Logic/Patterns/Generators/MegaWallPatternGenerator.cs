@@ -41,21 +41,21 @@ namespace AvatarNinja.Logic.Patterns.Generators
             // with a wall width of w gives 2*5 + 5w + 4*1.
             hp.setSize((2 * slideSpace) + (wallCount * wallSize) + ((wallCount - 1) * wallSpace), 2);
 
-            GeneratorUtils.GenerateBonus(BonusType.LowBonus, 0f, (float)slideSpace, hp);
+            GeneratorUtils.GenerateBonus(BonusType.LowBonus, 0f, slideSpace, hp);
             // now add wall pattern
             for (int i = 0; i < wallCount; i++)
             {
-                GeneratorUtils.GenerateHazard(HazardType.Wall, (float)(slideSpace + i * (wallSpace + wallSize)), (float)(slideSpace + i * (wallSpace + wallSize) + wallSize), hp);
+                GeneratorUtils.GenerateHazard(HazardType.Wall, slideSpace + i * (wallSpace + wallSize), slideSpace + i * (wallSpace + wallSize) + wallSize, hp);
             }
             // now add wall pattern bonuses
             for (int i = 1; i < wallCount; i++)
             {
                 // Each gap bonus spans the wallSpace before wall i. When wallSpace is 0 the span
                 // is empty.
-                GeneratorUtils.GenerateBonus(BonusType.LowBonus, (float)(slideSpace + i * (wallSpace + wallSize) - wallSpace), (float)(slideSpace + i * (wallSpace + wallSize)), hp);
+                GeneratorUtils.GenerateBonus(BonusType.LowBonus, slideSpace + i * (wallSpace + wallSize) - wallSpace, slideSpace + i * (wallSpace + wallSize), hp);
             }
             // now add slide-stop pattern
-            GeneratorUtils.GenerateBonus(BonusType.LowBonus, (float)(slideSpace + wallCount * wallSize + (wallCount - 1) * wallSpace), (float)(2 * slideSpace + wallCount * wallSize + (wallCount - 1) * wallSpace), hp);
+            GeneratorUtils.GenerateBonus(BonusType.LowBonus, slideSpace + wallCount * wallSize + (wallCount - 1) * wallSpace, 2 * slideSpace + wallCount * wallSize + (wallCount - 1) * wallSpace, hp);
             destination[HazardPatternType.Hard].Add(hp);
         }
     }

@@ -41,7 +41,7 @@ namespace AvatarNinja.Logic.Patterns.Generators
                         GeneratorUtils.GenerateBonus(lowBonus, currentSpace, currentSpace + spaceBetweenHazards, pattern);
                         currentSpace += spaceBetweenHazards;
                     }
-                    int mod = (int)((double)i / Math.Pow(2, (double)hazard)) % (2);
+                    int mod = (int)(i / Math.Pow(2, hazard)) % 2;
                     switch (mod)
                     {
                         case 0:

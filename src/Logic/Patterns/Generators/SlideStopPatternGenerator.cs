@@ -38,11 +38,11 @@ namespace AvatarNinja.Logic.Patterns.Generators
 
             // The low bonus covers the run-up, the HighWood and the gap, so it continues under the
             // high hazard.
-            GeneratorUtils.GenerateBonus(BonusType.LowBonus, 0, (float)(A + B + C), hp);
-            GeneratorUtils.GenerateHazard(HazardType.HighWood, (float)A, (float)(A + B), hp);
-            GeneratorUtils.GenerateBonus(BonusType.HighBonus, (float)(A + B + C), (float)(A + B + C + D), hp);
-            GeneratorUtils.GenerateHazard(HazardType.FloatingLog, (float)(A + B + C), (float)(A + B + C + D), hp);
-            GeneratorUtils.GenerateBonus(BonusType.LowBonus, (float)(A + B + C + D), (float)(A + A + B + C + D), hp);
+            GeneratorUtils.GenerateBonus(BonusType.LowBonus, 0, A + B + C, hp);
+            GeneratorUtils.GenerateHazard(HazardType.HighWood, A, A + B, hp);
+            GeneratorUtils.GenerateBonus(BonusType.HighBonus, A + B + C, A + B + C + D, hp);
+            GeneratorUtils.GenerateHazard(HazardType.FloatingLog, A + B + C, A + B + C + D, hp);
+            GeneratorUtils.GenerateBonus(BonusType.LowBonus, A + B + C + D, A + A + B + C + D, hp);
 
             destination[HazardPatternType.Hard].Add(hp);
         }
