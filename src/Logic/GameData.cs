@@ -142,8 +142,7 @@ namespace AvatarNinja.Logic
         /// </summary>
         public long CurrentScore()
         {
-            long score = scoreManager.CurrentScore;
-            return score;
+            return scoreManager.CurrentScore;
         }
         #endregion
     }

@@ -258,13 +258,11 @@ namespace AvatarNinja.Logic
             {
                 foreach (float distance in kvp.Value)
                 {
-                    float x = (float)distance;
-
                     Entities.Bonus b = Pool<Entities.Bonus>.Fetch();
                     // Pattern offsets are relative to the pattern start, which is the end of the
                     // spawned track plus the spawn distance, e.g. offset 4 with width 120 and
                     // spawn distance 15 puts the entity at 139.
-                    b.Init(this, kvp.Key, x + CurrentWidth + GameGlobals.PatternSpawnDistance);
+                    b.Init(this, kvp.Key, distance + CurrentWidth + GameGlobals.PatternSpawnDistance);
                     bonuses.Add(b);
                 }
             }
@@ -274,10 +272,8 @@ namespace AvatarNinja.Logic
             {
                 foreach (float distance in kvp.Value)
                 {
-                    float x = (float)distance;
-
                     Entities.Hazard h = Pool<Entities.Hazard>.Fetch();
-                    h.Init(this, kvp.Key, x + CurrentWidth + GameGlobals.PatternSpawnDistance);
+                    h.Init(this, kvp.Key, distance + CurrentWidth + GameGlobals.PatternSpawnDistance);
                     hazards.Add(h);
                 }
             }
@@ -287,10 +283,8 @@ namespace AvatarNinja.Logic
             {
                 foreach (float distance in kvp.Value)
                 {
-                    float x = (float)distance;
-
                     Entities.PowerUp p = Pool<Entities.PowerUp>.Fetch();
-                    p.Init(this, kvp.Key, x + CurrentWidth + GameGlobals.PatternSpawnDistance);
+                    p.Init(this, kvp.Key, distance + CurrentWidth + GameGlobals.PatternSpawnDistance);
                     powerUps.Add(p);
                 }
             }

@@ -103,9 +103,7 @@ namespace AvatarNinja.Items.Game
                 temporalMotion.Matrix = data.matrix;
                 temporalMotion.Update();
 
-                int index = 0;
-
-                index = (int)data.entityType * 100 + data.subType;
+                int index = (int)data.entityType * 100 + data.subType;
 
                 // A type/subtype pair with no entry throws KeyNotFoundException.
                 index = assignedEntity[index];

@@ -185,7 +185,6 @@ namespace AvatarNinja.Items.Game
                 finishPlace.Text = GameMath.IntToString(p, "#,0") + " " + GameMath.OrdinalFor(p).ToUpper();
             }
             
-            var config = GameManager.CurrentConfig;
             score.Text = GameMath.LongToString(scoreManager.CurrentScore, "#,0");
 
             // Distance is the player's X position shown with one decimal, e.g. 1523.46 becomes
@@ -271,7 +270,6 @@ namespace AvatarNinja.Items.Game
                 // the results.
                 if (Timer.DefaultTimer.TotalTime > showTime + startShowMeter)
                 {
-                    GameData gameData = GameManager.CurrentGame;
                     this.buttonsText.Diffuse = Color.White;
                     if (OnConfirm != null)
                     {

@@ -41,8 +41,7 @@ namespace AvatarNinja.Items.Menu
         /// </summary>
         public void ChangeViewpoint()
         {
-            int newPos;
-            newPos = Barrage.Global.GameMath.Random.Next(POS_COUNT - 1);
+            int newPos = Barrage.Global.GameMath.Random.Next(POS_COUNT - 1);
             if (newPos >= currentPos)
             {
                 newPos++;

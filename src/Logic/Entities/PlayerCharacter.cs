@@ -232,10 +232,9 @@ namespace AvatarNinja.Logic.Entities
         private void UpdateActions()
         {
             // Jump wins when X and B are pressed in the same frame.
-            bool canJump = UpdateJump();
-            if (!canJump)
+            if (!UpdateJump())
             {
-                bool canDuck = UpdateDuck();
+                UpdateDuck();
             }
         }
 

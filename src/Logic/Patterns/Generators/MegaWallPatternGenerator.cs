@@ -27,7 +27,6 @@ namespace AvatarNinja.Logic.Patterns.Generators
             // This equals level. For example, level 5 gives 5 walls.
             int wallCount = (int)(level - 1) + 1;		// number of walls increases with level
 
-            int bonusSize = (int)(GameGlobals.BonusSize.X);
             float wallSize = GameGlobals.WallSize.X;
             // The run-up and run-out length, each 4 plus one for every four levels. For example,
             // level 9 gives 6.

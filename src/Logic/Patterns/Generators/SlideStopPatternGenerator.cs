@@ -24,8 +24,6 @@ namespace AvatarNinja.Logic.Patterns.Generators
 
         public void Generate(uint level, Dictionary<HazardPatternType, List<HazardPattern>> destination)
         {
-            int sizeX = (int)GameGlobals.BonusSize.X;
-
             // A is the run-up and run-out length, B the HighWood length, C the gap after it and D
             // the log length. At level 5 they are 5, 2, 3 and 3, for a width of 18.
             int A = 4 + (int)(level - 1) / 4;
