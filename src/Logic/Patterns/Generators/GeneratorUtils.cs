@@ -40,23 +40,23 @@ namespace AvatarNinja.Logic.Patterns.Generators
         {
             // The slot width depends on the hazard type. Types other than wall and high wood use
             // the low hazard width.
-            float bonusSize;
+            float hazardSize;
             switch (hType)
             {
                 case HazardType.Wall:
-                    bonusSize = GameGlobals.WallSize.X;
+                    hazardSize = GameGlobals.WallSize.X;
                     break;
                 case HazardType.HighWood:
-                    bonusSize = GameGlobals.HighHazardSize.X;
+                    hazardSize = GameGlobals.HighHazardSize.X;
                     break;
                 default:
-                    bonusSize = GameGlobals.LowHazardSize.X;
+                    hazardSize = GameGlobals.LowHazardSize.X;
                     break;
             }
-            int howMany = (int)((end - start) / (bonusSize * (1 + spacing)));
+            int howMany = (int)((end - start) / (hazardSize * (1 + spacing)));
             for (int i = 0; i < howMany; i++)
             {
-                hp.addHazard(hType, start + bonusSize * (i * (1 + spacing) + (1 + spacing) * .5f));
+                hp.addHazard(hType, start + hazardSize * (i * (1 + spacing) + (1 + spacing) * .5f));
             }
         }
     }

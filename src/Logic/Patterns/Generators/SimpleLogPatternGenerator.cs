@@ -23,22 +23,22 @@ namespace AvatarNinja.Logic.Patterns.Generators
         public void Generate(uint level, Dictionary<HazardPatternType, List<HazardPattern>> destination)
         {
             // Level is unsigned, so level 0 would wrap before the cast; MinLevel is 1. Level 1
-            // gives height 4 and space 1, level 9 gives 6 and 5.
-            int bonusHeight = 4 + (int)(level - 1) / 4;
+            // gives a start space of 4 and space 1, level 9 gives 6 and 5.
+            int startSpace = 4 + (int)(level - 1) / 4;
 
             int space = 1 + (int)(level - 1) / 2;
 
             HazardPattern pattern = Pool<HazardPattern>.Fetch();
 
             // Width covers both low runs plus the log gap, e.g. 4 * 2 + 1 = 9 at level 1.
-            pattern.setSize(bonusHeight * 2 + space, 2);
+            pattern.setSize(startSpace * 2 + space, 2);
 
-            GeneratorUtils.GenerateBonus(AvatarNinja.Logic.Entities.BonusType.LowBonus, 0, bonusHeight, pattern);
-            GeneratorUtils.GenerateBonus(AvatarNinja.Logic.Entities.BonusType.HighBonus, bonusHeight, bonusHeight + space, pattern);
+            GeneratorUtils.GenerateBonus(AvatarNinja.Logic.Entities.BonusType.LowBonus, 0, startSpace, pattern);
+            GeneratorUtils.GenerateBonus(AvatarNinja.Logic.Entities.BonusType.HighBonus, startSpace, startSpace + space, pattern);
 
-            GeneratorUtils.GenerateHazard(AvatarNinja.Logic.Entities.HazardType.FloatingLog, bonusHeight, bonusHeight + space, pattern);
+            GeneratorUtils.GenerateHazard(AvatarNinja.Logic.Entities.HazardType.FloatingLog, startSpace, startSpace + space, pattern);
 
-            GeneratorUtils.GenerateBonus(AvatarNinja.Logic.Entities.BonusType.LowBonus, bonusHeight + space, bonusHeight * 2 + space, pattern);
+            GeneratorUtils.GenerateBonus(AvatarNinja.Logic.Entities.BonusType.LowBonus, startSpace + space, startSpace * 2 + space, pattern);
 
             // Requires the Easy list to already exist in the destination.
             destination[HazardPatternType.Easy].Add(pattern);

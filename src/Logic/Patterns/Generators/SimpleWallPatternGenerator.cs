@@ -17,8 +17,8 @@ namespace AvatarNinja.Logic.Patterns.Generators
         public void Generate(uint level, Dictionary<HazardPatternType, List<HazardPattern>> destination)
         {
             // Get variables
-            int bonusCount = 1 + (int)(level - 1) / 2;      // Bonuses: 1,2,2,3,3,4...
-            // For example, level 5 gives 3 bonuses and a wall distance of 5.
+            int wallCount = 1 + (int)(level - 1) / 2;       // Walls: 1,2,2,3,3,4...
+            // For example, level 5 gives 3 walls and a wall distance of 5.
             int wallDistance = 4 + (int)(level - 1) / 4;    // Walls start 4m away and increase 1m each 4 levels
 
             // This is 0 at the minimum level 3, so the walls then touch each other.
@@ -29,21 +29,21 @@ namespace AvatarNinja.Logic.Patterns.Generators
             // Create the new pattern
             HazardPattern p = Pool<HazardPattern>.Fetch();
             // For example, level 5 gives 2*5 + 3*0.5 + 2*1 = 13.5.
-            p.setSize(2 * wallDistance + bonusCount * wallWidth + (bonusCount - 1) * distance, 2);
+            p.setSize(2 * wallDistance + wallCount * wallWidth + (wallCount - 1) * distance, 2);
 
             // Generate bonuses
             GeneratorUtils.GenerateBonus(Logic.Entities.BonusType.LowBonus, 0, wallDistance, p);
 
             // Generate walls
-            for (int i = 0; i < bonusCount; i++)
+            for (int i = 0; i < wallCount; i++)
                 GeneratorUtils.GenerateHazard(Logic.Entities.HazardType.Wall, wallDistance + i * (distance + wallWidth), wallDistance + i * (distance + wallWidth) + wallWidth, p);
 
             // Generate bonuses
-            for (int i = 1; i < bonusCount; i++)
+            for (int i = 1; i < wallCount; i++)
                 GeneratorUtils.GenerateBonus(Logic.Entities.BonusType.LowBonus, wallDistance + i * (distance + wallWidth) - distance, wallDistance + i * (distance + wallWidth), p);
 
             // Bonus at the end
-            GeneratorUtils.GenerateBonus(Logic.Entities.BonusType.LowBonus, wallDistance + bonusCount * wallWidth + (bonusCount - 1) * distance, 2 * wallDistance + bonusCount * wallWidth + (bonusCount - 1) * distance, p);
+            GeneratorUtils.GenerateBonus(Logic.Entities.BonusType.LowBonus, wallDistance + wallCount * wallWidth + (wallCount - 1) * distance, 2 * wallDistance + wallCount * wallWidth + (wallCount - 1) * distance, p);
 
             // Store the pattern
             destination[HazardPatternType.Easy].Add(p);

@@ -24,23 +24,23 @@ namespace AvatarNinja.Logic.Patterns.Generators
 
         public void Generate(uint level, Dictionary<HazardPatternType, List<HazardPattern>> destination)
         {
-            // A is the run-up and run-out length, B the HighWood length, C the gap after it and D
-            // the log length. At level 5 they are 5, 2, 3 and 3, for a width of 18.
-            int A = 4 + (int)(level - 1) / 4;
-            int B = 1 + (int)(level - 1) / 4;
-            int C = 1 + (int)(level - 1) / 2;
-            int D = 1 + (int)(level - 1) / 2;
+            // startSpace is the run-up and run-out length, then come the HighWood, the gap after it
+            // and the log. At level 5 the four lengths are 5, 2, 3 and 3, for a width of 18.
+            int startSpace = 4 + (int)(level - 1) / 4;
+            int woodLength = 1 + (int)(level - 1) / 4;
+            int gapLength = 1 + (int)(level - 1) / 2;
+            int logLength = 1 + (int)(level - 1) / 2;
 
             HazardPattern hp = Pool<HazardPattern>.Fetch();
-            hp.setSize(A + A + B + C + D, 4);
+            hp.setSize(startSpace + startSpace + woodLength + gapLength + logLength, 4);
 
             // The low bonus covers the run-up, the HighWood and the gap, so it continues under the
             // high hazard.
-            GeneratorUtils.GenerateBonus(BonusType.LowBonus, 0, A + B + C, hp);
-            GeneratorUtils.GenerateHazard(HazardType.HighWood, A, A + B, hp);
-            GeneratorUtils.GenerateBonus(BonusType.HighBonus, A + B + C, A + B + C + D, hp);
-            GeneratorUtils.GenerateHazard(HazardType.FloatingLog, A + B + C, A + B + C + D, hp);
-            GeneratorUtils.GenerateBonus(BonusType.LowBonus, A + B + C + D, A + A + B + C + D, hp);
+            GeneratorUtils.GenerateBonus(BonusType.LowBonus, 0, startSpace + woodLength + gapLength, hp);
+            GeneratorUtils.GenerateHazard(HazardType.HighWood, startSpace, startSpace + woodLength, hp);
+            GeneratorUtils.GenerateBonus(BonusType.HighBonus, startSpace + woodLength + gapLength, startSpace + woodLength + gapLength + logLength, hp);
+            GeneratorUtils.GenerateHazard(HazardType.FloatingLog, startSpace + woodLength + gapLength, startSpace + woodLength + gapLength + logLength, hp);
+            GeneratorUtils.GenerateBonus(BonusType.LowBonus, startSpace + woodLength + gapLength + logLength, startSpace + startSpace + woodLength + gapLength + logLength, hp);
 
             destination[HazardPatternType.Hard].Add(hp);
         }
