@@ -91,7 +91,7 @@ namespace AvatarNinja.Tests
             // The HUD's bars shrink from the frame's left edge, as the full bars start.
             RythmBar hudBar = new RythmBar(Play.Stage);
             hudBar.Update();
-            foreach (var (name, value) in new[] { ("bar", player.Concentration), ("bar2", player.Rythm) })
+            foreach (var (name, value) in new[] { ("concentrationBar", player.Concentration), ("rythmBar", player.Rythm) })
             {
                 var bar = (Barrage.Meshes.BorderedRectangle)typeof(RythmBar).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(hudBar);
                 Assert.Equal(-90, bar.Offset.X);

@@ -85,35 +85,35 @@ namespace AvatarNinja.Items.Game
                 
                 // Milliseconds left within the current second; 999 just after a number appears,
                 // falling to 0.
-                uint largeTime1 = (uint)(timeLeft % 1000);
+                uint msLeftInSecond = (uint)(timeLeft % 1000);
                 const uint period = 250;
                 // In the first 250 ms of each second the splat shrinks from 3x and the text from
                 // 2x down to 1x; for example, 875 ms left in the second gives t = 0.5, so the
                 // splat is at 2x.
-                if (largeTime1 < 1000 - period)
+                if (msLeftInSecond < 1000 - period)
                 {
                     splatItem.Motion.Scale = new Vector3(1.0f);
                     Motion.Scale = Vector3.One;
                 }
                 else
                 {
-                    splatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3.0f, 1.0f, (1000 - largeTime1) / (float)period));
-                    Motion.Scale = new Vector3(GameMath.Interpolate(2.0f, 1.0f, (1000 - largeTime1) / (float)period));
+                    splatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3.0f, 1.0f, (1000 - msLeftInSecond) / (float)period));
+                    Motion.Scale = new Vector3(GameMath.Interpolate(2.0f, 1.0f, (1000 - msLeftInSecond) / (float)period));
                 }
             }
             else if (stage.IsInPlayableState && stage.Timer.TotalTime <= 1000)
             {
                 const long period = 250;
-                long largeTime2 = stage.Timer.TotalTime;
-                if (largeTime2 > period)
+                long playTime = stage.Timer.TotalTime;
+                if (playTime > period)
                 {
                     splatItem.Motion.Scale = new Vector3(1.0f);
                     Motion.Scale = Vector3.One;
                 }
                 else
                 {
-                    splatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3.0f, 1.0f, largeTime2 / (float)period));
-                    Motion.Scale = new Vector3(GameMath.Interpolate(2.0f, 1.0f, largeTime2 / (float)period));
+                    splatItem.Motion.Scale = new Vector3(GameMath.Interpolate(3.0f, 1.0f, playTime / (float)period));
+                    Motion.Scale = new Vector3(GameMath.Interpolate(2.0f, 1.0f, playTime / (float)period));
                 }
                 
                 text.Text = LanguageManager.Texts["GO"];

@@ -29,9 +29,9 @@ namespace AvatarNinja.Items.Game
         /// Keys are entityType * 100 + subType, so Bonus (1) gives 100 onward and PowerUp (2) gives
         /// 200 onward.
         /// </summary>
-        private const int BonusPowerUp = 100;
-        private const int SpecialBonusPowerUp = 102;
-        private const int PowerPowerUp = 200;
+        private const int BonusKey = 100;
+        private const int SpecialBonusKey = 102;
+        private const int PowerUpKey = 200;
 
         List<InstancedMesh> entityMeshes = new List<InstancedMesh>();
 
@@ -66,23 +66,23 @@ namespace AvatarNinja.Items.Game
             assignedEntity.Add(2, 2);
             addEntity("Bonus");
             // Subtypes 0 and 1 share the ordinary bonus model; 102 and 103 share the special one.
-            assignedEntity.Add(BonusPowerUp + 1, 3);
-            assignedEntity.Add(BonusPowerUp + 0, 3);
+            assignedEntity.Add(BonusKey + 1, 3);
+            assignedEntity.Add(BonusKey + 0, 3);
             addEntity("SpecialBonus");
-            assignedEntity.Add(SpecialBonusPowerUp + 0, 4);
-            assignedEntity.Add(SpecialBonusPowerUp + 1, 4);
+            assignedEntity.Add(SpecialBonusKey + 0, 4);
+            assignedEntity.Add(SpecialBonusKey + 1, 4);
             addEntity("PowerUpScore");
-            assignedEntity.Add(PowerPowerUp + 0, 5);
+            assignedEntity.Add(PowerUpKey + 0, 5);
             addEntity("PowerUpMultiplier");
-            assignedEntity.Add(PowerPowerUp + 1, 6);
+            assignedEntity.Add(PowerUpKey + 1, 6);
             addEntity("PowerUpInvulnerability");
-            assignedEntity.Add(PowerPowerUp + 2, 7);
+            assignedEntity.Add(PowerUpKey + 2, 7);
             addEntity("PowerUpPerfectRythm");
-            assignedEntity.Add(PowerPowerUp + 3, 8);
+            assignedEntity.Add(PowerUpKey + 3, 8);
             addEntity("PowerUpShield");
-            assignedEntity.Add(PowerPowerUp + 4, 9);
+            assignedEntity.Add(PowerUpKey + 4, 9);
             addEntity("PowerUpRecoverConcentration");
-            assignedEntity.Add(PowerPowerUp + 5, 10);
+            assignedEntity.Add(PowerUpKey + 5, 10);
         }
         Motion temporalMotion = new Motion();
 

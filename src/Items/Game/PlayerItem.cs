@@ -23,7 +23,7 @@ namespace AvatarNinja.Items.Game
         private Logic.Entities.PlayerCharacter player;
 
         //Components (particles, audios)
-        private Barrage.Items.ParticleEmitter jumpEmitter, coinTakenEmitter, crashEmitter, shurikenEmitter, shurikenEmitter2, waterEmitter;
+        private Barrage.Items.ParticleEmitter jumpEmitter, coinTakenEmitter, crashEmitter, shurikenEmitter, smallShurikenEmitter, waterEmitter;
         private Barrage.Audios.PooledAudio jumpAudio, coinAudio;
         private Barrage.Audios.SimpleAudio lostShieldAudio;
         private Barrage.Audios.SimpleAudio runWaterAudio;
@@ -132,23 +132,23 @@ namespace AvatarNinja.Items.Game
             powerupNode.addElement(this.powerupEffect);
             this.addElement(powerupNode);
 
-            this.shurikenEmitter2 = new ParticleEmitter(TextureManager.Textures["Shuriken"], 16);
-            this.shurikenEmitter2.birthRate = 0;
-            this.shurikenEmitter2.lifespan = 0.3f;
-            this.shurikenEmitter2.baseColor = Vector3.One;
-            this.shurikenEmitter2.baseSize = 150f;
-            this.shurikenEmitter2.baseSpeed = new Vector3(6, 0, 0);
-            this.shurikenEmitter2.gravity = new Vector3(0, 0, 0);
-            this.shurikenEmitter2.randomSpeed = new Vector3(2, 0, 0);
-            this.shurikenEmitter2.randomSize = 0f;
-            this.shurikenEmitter2.linearSizeVariation = 0f;
-            this.shurikenEmitter2.colorVariation = new Vector3(0);
-            this.shurikenEmitter2.quadraticSizeVariation = 0;
-            this.shurikenEmitter2.randomOrigin = new Vector3(0f, 0f, 0);
-            this.shurikenEmitter2.WorldTransform = false;
-            this.shurikenEmitter2.Motion.Translation = new Vector3(player.Size.X * 0.45f, player.Size.Y * 0.5f, 0f);
-            this.shurikenEmitter2.Mesh.Shader = Barrage.Shaders.ShaderManager.Shaders["AlphaParticle"];
-            this.addElement(this.shurikenEmitter2);
+            this.smallShurikenEmitter = new ParticleEmitter(TextureManager.Textures["Shuriken"], 16);
+            this.smallShurikenEmitter.birthRate = 0;
+            this.smallShurikenEmitter.lifespan = 0.3f;
+            this.smallShurikenEmitter.baseColor = Vector3.One;
+            this.smallShurikenEmitter.baseSize = 150f;
+            this.smallShurikenEmitter.baseSpeed = new Vector3(6, 0, 0);
+            this.smallShurikenEmitter.gravity = new Vector3(0, 0, 0);
+            this.smallShurikenEmitter.randomSpeed = new Vector3(2, 0, 0);
+            this.smallShurikenEmitter.randomSize = 0f;
+            this.smallShurikenEmitter.linearSizeVariation = 0f;
+            this.smallShurikenEmitter.colorVariation = new Vector3(0);
+            this.smallShurikenEmitter.quadraticSizeVariation = 0;
+            this.smallShurikenEmitter.randomOrigin = new Vector3(0f, 0f, 0);
+            this.smallShurikenEmitter.WorldTransform = false;
+            this.smallShurikenEmitter.Motion.Translation = new Vector3(player.Size.X * 0.45f, player.Size.Y * 0.5f, 0f);
+            this.smallShurikenEmitter.Mesh.Shader = Barrage.Shaders.ShaderManager.Shaders["AlphaParticle"];
+            this.addElement(this.smallShurikenEmitter);
 
             // This one uses the "NinjaCloud" shader rather than "AlphaParticle".
             this.shurikenEmitter = new ParticleEmitter(TextureManager.Textures["Shuriken"], 8);
@@ -278,7 +278,7 @@ namespace AvatarNinja.Items.Game
             // One large shuriken plus five smaller, faster-spread copies make up a single throw.
             this.shurikenEmitter.Emit(new Vector3(0f, player.WorldPosition.Y, 0f));
             for (int x = 0; x < 5; x++)
-                this.shurikenEmitter2.Emit(new Vector3(0f, player.WorldPosition.Y, 0f));
+                this.smallShurikenEmitter.Emit(new Vector3(0f, player.WorldPosition.Y, 0f));
         }
 
         private void OnBonus(Logic.Stage stage, Logic.Entities.Bonus bonus)

@@ -98,7 +98,7 @@ namespace AvatarNinja.Template.Controls
         /// <summary>
         /// The argument is not used; the rows come from the selector's current entries.
         /// </summary>
-        private void UpdateData(int levelNumber)
+        private void UpdateData(int currentOption)
         {
             List<Scores.GameHighscore> ghLst = selector.GetEntries();
 
