@@ -66,7 +66,6 @@ namespace AvatarNinja.Sections
 			// get it.
 			foreach (SignedInGamer gamer in Gamer.SignedInGamers)
 			{
-				// The presence mode value is cast from a raw number, as it stands.
 				gamer.Presence.PresenceMode = (GamerPresenceMode)46;
 			}
 			base.MainLoop();
