@@ -1,6 +1,6 @@
 // Stand-in for the engine's global services (namespaces Barrage.Global, .Language,
 // .GameUtils.Storage): the engine and its frame loop, timers, maths helpers, audio volumes, XML
-// helpers, content, language strings and storage. These are real: the game's jobs run on them.
+// helpers, content, language strings and storage. These are real: the game runs on them.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

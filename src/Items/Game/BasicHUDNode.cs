@@ -175,7 +175,7 @@ namespace AvatarNinja.Items.Game
             if ((int)(AvatarNinja.Logic.GameManager.CurrentGame.ScoreManager.Multiplier * 10f) != lastMultiplier)
             {
                 lastMultiplier = (int)(AvatarNinja.Logic.GameManager.CurrentGame.ScoreManager.Multiplier * 10f);
-                multiplier.Text = "X " + GameMath.FloatToString(AvatarNinja.Logic.GameManager.CurrentGame.ScoreManager.Multiplier, "#.0"); ;
+                multiplier.Text = "X " + GameMath.FloatToString(AvatarNinja.Logic.GameManager.CurrentGame.ScoreManager.Multiplier, "#.0");
                 multiplier.Diffuse = ExtendedGameTemplate.HUDChangedColor;
             }
             multiplier.Diffuse = Color.Lerp(multiplier.Diffuse, ExtendedGameTemplate.HUDColor, 0.1f);
